@@ -108,7 +108,7 @@ namespace TriangleManLevelLib
                     }
                 case '|':
                     {
-                        return TileEffect.Ladder;
+                        return TileEffect.Climbable;
                     }
             }
 
@@ -121,6 +121,6 @@ namespace TriangleManLevelLib
     {
         None,
         Solid,
-        Ladder
+        Climbable
     }
 }

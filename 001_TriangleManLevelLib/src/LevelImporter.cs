@@ -4,7 +4,7 @@ using Microsoft.Xna.Framework.Content.Pipeline;
 
 namespace TriangleManLevelLib
 {
-    [ContentImporter(".txt", DisplayName = "Triangle Man Level Importer", DefaultProcessor = "LevelImporter")]
+    [ContentImporter(".txt", DisplayName = "Triangle Man Level Importer", DefaultProcessor = "LevelProcessor")]
     public class LevelImporter : ContentImporter<LevelSource>
     {
         /// <summary>

@@ -66,8 +66,8 @@ namespace LorroLor
             Globals.controls.SetCustomMenuItems("Return to dashboard?", new GMItem("Continue playing"), new GMItem("Return to Dashboard", exitGame));
 
             Globals.screens.AddScreen(ScreenType.Logo, new LogoScreen());
-            Globals.screens.AddScreen(ScreenType.Menu, new MenuScreen());
-            Globals.screens.AddScreen(ScreenType.Credits, new CreditsScreen());
+            Globals.screens.AddScreen(ScreenType.Menu, new Screens.MenuScreen());
+            Globals.screens.AddScreen(ScreenType.Credits, new Screens.CreditsScreen());
 
             // Each block swaps Globals.content for a new ContentManager rooted in that game's
             // folder before adding its screens, so anything a screen loads through Globals.content

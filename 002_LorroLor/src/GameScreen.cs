@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
-using TriangleMan;
 using LorroLor.GameObjs.HighHopes;
 
 namespace LorroLor
@@ -737,7 +736,7 @@ namespace LorroLor
                     if (lightningFrame < 20 && lightningFrame % 3 == 0)
                     {
                         byte alpha = (byte)(MathHelper.Clamp(255 - lightningFrame * 13, 0, 255));
-                        Globals.spriteBatch.Draw(pixel, new Rectangle(0, 0, 1024, 768), new Color(255, 255, 255, alpha));
+                        Globals.spriteBatch.Draw(pixel, new Rectangle(0, 0, 1024, 768), new Color(255, 255, 255, (int)alpha));
                     }
                 }
 

@@ -323,11 +323,6 @@ namespace LorroLor.Managers
             effects[effect].effect.Parameters[parameter].SetValue(value);
         }
 
-        public void SetEffectParameter(EffectType effect, string parameter, bool[] value)
-        {
-            effects[effect].effect.Parameters[parameter].SetValue(value);
-        }
-
         public void SetEffectParameter(EffectType effect, string parameter, int value)
         {
             effects[effect].effect.Parameters[parameter].SetValue(value);
@@ -354,11 +349,6 @@ namespace LorroLor.Managers
         }
 
         public void SetEffectParameter(EffectType effect, string parameter, Matrix[] value)
-        {
-            effects[effect].effect.Parameters[parameter].SetValue(value);
-        }
-
-        public void SetEffectParameter(EffectType effect, string parameter, string value)
         {
             effects[effect].effect.Parameters[parameter].SetValue(value);
         }

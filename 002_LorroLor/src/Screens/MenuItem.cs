@@ -15,7 +15,6 @@ namespace LorroLor.Screens
         private Rectangle textureDestination;
         private Vector2 textDestination;
 
-        public delegate void MenuItemSelected();
         public MenuItemSelected Select;
 
         public MenuItem(Texture2D _normal, Texture2D _over, string _text, SpriteFont _font, Rectangle location, MenuItemSelected _select)

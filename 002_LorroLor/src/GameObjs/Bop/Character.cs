@@ -51,7 +51,7 @@ namespace LorroLor.GameObjs.Bop
 		protected int animation = 0;
 		private int dir = 1;
 		protected bool facingRight;
-		private PlayerState state = PlayerState.Default;
+		private PlayerState state = PlayerState.None;
 		protected AIMood mood;
 		private float dirTimer = 0;
 

@@ -1,6 +1,5 @@
 using System;
 
-using LorroLor.Screens.Menu;
 
 namespace LorroLor.GameObjs.Bop
 {

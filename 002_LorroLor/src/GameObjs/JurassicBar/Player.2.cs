@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.GamerServices;
 using LorroLor.GameObjs.Bop;
-using LorroLor.GameObjs.SolarFlare;
 
 namespace LorroLor.GameObjs.JurassicBar
 {

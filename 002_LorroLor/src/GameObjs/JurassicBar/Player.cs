@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Graphics;
 using LorroLor.GameObjs.JurassicBar.Cavemen;
-using LorroLor.GameObjs.JurassicBar.Bosses;
 using LorroLor.Screens.JurassicBar;
 
 namespace LorroLor.GameObjs.JurassicBar

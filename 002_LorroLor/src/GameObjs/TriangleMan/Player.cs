@@ -345,7 +345,7 @@ namespace LorroLor.GameObjs.TriangleMan
             }
 
             // Fades out and rises 8 pixels a second after winning.
-            alpha = Clamp(1 - winTimer, 0, 1);
+            alpha = MathHelper.Clamp(1 - winTimer, 0, 1);
             offset.Y = -winTimer * 8;
 
             // Tiny leftovers are zeroed so the zero-inertia early returns in the collision code
@@ -438,7 +438,7 @@ namespace LorroLor.GameObjs.TriangleMan
                 }
 
                 // Horizontal speed is capped at 2 pixels a frame.
-                inertia.X = Clamp(inertia.X, -2f, 2f);
+                inertia.X = MathHelper.Clamp(inertia.X, -2f, 2f);
 
                 float grav = 20 * Globals.time.elapsed;
                 if (!climbing)

@@ -14,18 +14,6 @@ using GO = LorroLor.GameObjs.CaveIn.GameObjects.GameObject;
 namespace LorroLor.Screens.CaveIn
 {
     /// <summary>
-    /// The state of the current instance of the game.
-    /// </summary>
-    enum GameState
-    {
-        PlayerSelect,
-        PreGame,
-        InGame,
-        PostGame,
-        Replay
-    };
-
-    /// <summary>
     /// This is the main screen for the Cave In minigame, and will be where all the most
     /// of the gameplay actually takes place. he screen will handle starting the game and
     /// all associated behaviors. It will also handle screen switching.
@@ -551,8 +539,8 @@ namespace LorroLor.Screens.CaveIn
                         if (objectList[i] != null && objectList[i].type == ObjectType.Roof
                             && objectList[i].Position.X > finishPos + 1700)
                         {
-                            ((objectList[i] as Roof).falling = true);
-                            ((objectList[i] as Roof).silent = true);
+                            (objectList[i] as Roof).falling = true;
+                            (objectList[i] as Roof).silent = true;
                         }
                     }
                 }

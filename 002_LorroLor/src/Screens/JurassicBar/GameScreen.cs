@@ -3,8 +3,6 @@ using Microsoft.Xna.Framework.Graphics;
 using LorroLor.GameObjs.JurassicBar;
 using LorroLor.GameObjs.JurassicBar.Projectiles;
 using LorroLor.GameObjs.JurassicBar.Cavemen;
-using LorroLor.Screens.Achievements;
-using TriangleManLevelLib.Core;
 
 namespace LorroLor.Screens.JurassicBar
 {

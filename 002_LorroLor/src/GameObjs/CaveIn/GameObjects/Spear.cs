@@ -60,7 +60,7 @@ namespace LorroLor.GameObjs.CaveIn.GameObjects
             collisionBox = new Rectangle((int)position.X, (int)(position.Y - origin.Y), 28, 16);
             foreach (GameObject o in objectList)
             {
-                if (o.type == GameObject.ObjectType.Pillar)
+                if (o.type == ObjectType.Pillar)
                 {
                     if (collisionBox.Intersects(o.CollisionBox))
                     {

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using TriangleManLevelLib.Core;
 using LorroLor.GameObjs.JurassicBar.Projectiles;
 using LorroLor.Screens.JurassicBar;
 

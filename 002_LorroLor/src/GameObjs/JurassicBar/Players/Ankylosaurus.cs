@@ -235,10 +235,10 @@ namespace LorroLor.GameObjs.JurassicBar.Players
                                 ++this.revengeCount;
                                 // Kills score 5 times difficulty plus one; difficulty 3 gives 20
                                 // plus a bonus 10.
-                                Player.score += (DifficultyScreen.Difficulty + 1) * 5;
+                                score += (DifficultyScreen.Difficulty + 1) * 5;
                                 if (DifficultyScreen.Difficulty == 3)
                                 {
-                                    Player.score += 10;
+                                    score += 10;
                                 }
                             }
 
@@ -398,10 +398,10 @@ namespace LorroLor.GameObjs.JurassicBar.Players
                                 if (killed)
                                 {
                                     ++this.revengeCount;
-                                    Player.score += (DifficultyScreen.Difficulty + 1) * 5;
+                                    score += (DifficultyScreen.Difficulty + 1) * 5;
                                     if (DifficultyScreen.Difficulty == 3)
                                     {
-                                        Player.score += 10;
+                                        score += 10;
                                     }
                                 }
 
