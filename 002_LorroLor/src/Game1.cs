@@ -111,7 +111,7 @@ namespace LorroLor
 
             Globals.contentMode = "CAVE_IN";
             Globals.content = new ContentManager(Content.ServiceProvider);
-            Globals.content.RootDirectory = "Content\\CAVE_IN";
+            Globals.content.RootDirectory = "Content/CAVE_IN";
 
             Globals.screens.AddScreen(ScreenType.CAVE_IN_Menu, new Screens.CaveIn.MenuScreen());
             Globals.screens.AddScreen(ScreenType.CAVE_IN_Game, new Screens.CaveIn.GameScreen());
