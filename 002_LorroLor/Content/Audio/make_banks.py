@@ -27,7 +27,7 @@ SETS = [
 ]
 
 RATE = 22050
-SILENCE = bytes(RATE // 10 * 2)  # 0.1 s of 16-bit mono silence
+SILENCE = bytes(RATE * 2)  # 1 s of 16-bit mono silence
 ZERO_DB = 0xB4                    # XACT's volume byte for 0 dB
 
 

@@ -152,8 +152,9 @@ namespace LorroLor.Managers
                     screens[nextScreen].SwitchIn();
 
                 // The fade takes about 1 / fadeSpeed seconds per half; at fadeSpeed 2 each half
-                // takes 0.5 s.
-                fadeAmount += fadeSpeed * Globals.time.elapsed;
+                // takes 0.5 s. It runs on the game's own clock, since the pause menu stops
+                // Globals.time.
+                fadeAmount += fadeSpeed * (float)gameTime.ElapsedGameTime.TotalSeconds;
 
                 // Reaching 1 finishes one half: fading out switches screens and starts fading in,
                 // and fading in returns to Static.
