@@ -111,6 +111,7 @@ namespace LorroLor.Tests
             Frames(2);
             for (int i = 0; i < 600 && Fading; i++)
                 Frames(1);
+            Frames(2);
         }
 
         /// <summary>Steps frames until the condition holds (at most the given seconds).</summary>
@@ -129,6 +130,9 @@ namespace LorroLor.Tests
         public void WaitFor(ScreenType screen, float seconds = 10)
         {
             Assert.True(Until(() => Screen == screen && !Fading, seconds), "expected " + screen + ", is " + Screen);
+            // Input is frozen during a fade with the keys as they were; a player's next press
+            // comes after the first frames that read the keys again.
+            Frames(2);
         }
 
         /// <summary>The names of the sounds the audio manager is playing, music included.</summary>
@@ -175,7 +179,7 @@ namespace LorroLor.Tests
             KeysUp();
             if (Screen == ScreenType.Menu && !Fading && !Globals.pauseMenuActive)
                 return;
-            if (Globals.pauseMenuActive)
+            if (Get<bool>(Globals.controls, "paused"))
                 Globals.controls.TogglePause();
             WaitForStill();
             if (Screen != ScreenType.Menu && Screen != ScreenType.Logo && Screen != ScreenType.Credits)
