@@ -75,9 +75,12 @@ namespace LorroLor.Tests
                 game.RunOneFrame();
         }
 
+        /// <summary>Steps frames until the game's clock has gone on by the given seconds.</summary>
         public void Seconds(float seconds)
         {
-            Frames((int)(seconds * 60));
+            float start = Globals.time.time;
+            for (int i = 0; i < seconds * 180 && Globals.time.time - start < seconds; i++)
+                Frames(1);
         }
 
         /// <summary>Presses and releases keys together, like a quick tap.</summary>

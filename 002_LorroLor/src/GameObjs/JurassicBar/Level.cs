@@ -123,8 +123,10 @@ namespace LorroLor.GameObjs.JurassicBar
 
         public void AddScore(Player player)
         {
-            // Adds the player's revenge count to the group total shown at the end.
+            // Adds the player's revenge count to the group total and the player's row to the
+            // scores shown at the end.
             killCount += player.RevengeCount;
+            playerScores.Add(new Scores(Globals.game.gamerServices.GetGamerInformation(player.Index).GamerTag, player.Score, player.RevengeCount));
         }
 
         public void AddPlayer(Player player)
