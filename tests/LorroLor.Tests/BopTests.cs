@@ -190,6 +190,7 @@ namespace LorroLor.Tests
                 Character me = Fighters[0];
                 Assert.True(game.Until(() => GameFixture.Get<int>(me, "bops") < 7, 60), "never bopped");
                 Assert.Contains("bop", game.Sounds);
+                game.Frames(1);
                 Assert.Equal(8 * GameFixture.Get<int>(me, "bops"), GameFixture.Get<int>(me, "charHeight"));
 
                 Assert.True(game.Until(() => GameFixture.Get<bool>(fight, "gameWinner"), 90), "no winner");

@@ -69,10 +69,16 @@ namespace LorroLor.Tests
 
         public Game1 Game { get { return game; } }
 
+        /// <summary>Every cue heard since the set was last cleared.</summary>
+        public readonly HashSet<string> Heard = new HashSet<string>();
+
         public void Frames(int count)
         {
             for (int i = 0; i < count; i++)
+            {
                 game.RunOneFrame();
+                Heard.UnionWith(Sounds);
+            }
         }
 
         /// <summary>Steps frames until the game's clock has gone on by the given seconds.</summary>

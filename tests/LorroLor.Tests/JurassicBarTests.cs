@@ -196,9 +196,9 @@ namespace LorroLor.Tests
                 Assert.True(dino.Score > score || dino.State == PlayerState.dead, "no score");
                 Assert.NotEmpty(level.cavemen);
 
-                var heard = new System.Collections.Generic.HashSet<string>();
-                Assert.True(game.Until(() => { heard.UnionWith(game.Sounds); return Globals.JBendGame; }, 120), "the dinosaur never died");
-                Assert.Contains("DPainTRex", heard);
+                game.Heard.Clear();
+                Assert.True(game.Until(() => Globals.JBendGame, 120), "the dinosaur never died");
+                Assert.Contains("DPainTRex", game.Heard);
                 Assert.Contains("GameOver", game.Sounds);
                 var scores = GameFixture.Get<System.Collections.Generic.List<Scores>>(level, "playerScores");
                 Assert.Single(scores);
