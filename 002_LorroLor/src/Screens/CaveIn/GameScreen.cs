@@ -144,6 +144,10 @@ namespace LorroLor.Screens.CaveIn
         /// </summary>
         public override void Update()
         {
+            // Start opens Cave In's own menu here, so the global menu hook (turned back on by the
+            // Cave In menu's OnSwitchOut) is kept off every frame.
+            Globals.controls.SwitchGlobalMenuHook = false;
+
             if (gameState == GameState.PlayerSelect)
             {
                 // Zero means selection is not finished yet; any other value is the digit code

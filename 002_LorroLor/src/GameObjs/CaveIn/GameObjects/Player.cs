@@ -267,7 +267,7 @@ namespace LorroLor.GameObjs.CaveIn.GameObjects
                             // player is pushed underneath it by the origin height.
                             if (!colBottom && position.Y > item.Position.Y + item.CollisionBox.Height)
                             {
-                                if (state != PlayerState.Dead || state != PlayerState.Crushed)
+                                if (state != PlayerState.Dead && state != PlayerState.Crushed)
                                 {
                                     // Get off dude, the floor is very slippery today...
                                     position.Y = item.Position.Y + item.CollisionBox.Height + origin.Y;
@@ -389,7 +389,7 @@ namespace LorroLor.GameObjs.CaveIn.GameObjects
                 {
                     if (state == PlayerState.Idle)
                     { state = PlayerState.Walking; }
-                    if (state == PlayerState.Falling || state == PlayerState.Falling)
+                    if (state == PlayerState.Falling || state == PlayerState.Jumping)
                     {
                         // In the air, reversing direction only slows the player by 0.2 times the
                         // speed per frame instead of turning instantly.
@@ -412,7 +412,7 @@ namespace LorroLor.GameObjs.CaveIn.GameObjects
                 {
                     if (state == PlayerState.Idle)
                     { state = PlayerState.Walking; }
-                    if (state == PlayerState.Falling || state == PlayerState.Falling)
+                    if (state == PlayerState.Falling || state == PlayerState.Jumping)
                     {
                         if (velocity.X < 0)
                         { velocity.X += 0.2f * speed; }
