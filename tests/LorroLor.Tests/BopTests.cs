@@ -87,29 +87,21 @@ namespace LorroLor.Tests
         [Fact]
         public void FullVersionPicksACharacterAndColourAndSpaceBacksOut()
         {
-            game.Run(() =>
+            game.RunFullVersion(() =>
             {
-                try
-                {
-                    Guide.SimulateTrialMode = false;
-                    game.EnterGame(0, ScreenType.BOP_Menu);
-                    game.Press(Keys.A);
-                    game.WaitFor(ScreenType.BOP_CharacterSelect);
-                    object select = Screen(ScreenType.BOP_CharacterSelect);
-                    game.Press(Keys.Left);
-                    Assert.Equal(2, GameFixture.Get<int[]>(select, "selection")[0]);
-                    game.Press(Keys.Right);
-                    game.Press(Keys.Right);
-                    Assert.Equal(1, GameFixture.Get<int[]>(select, "selection")[0]);
-                    game.Press(Keys.X);
-                    Assert.True(GameFixture.Get<bool[]>(select, "altColor")[0]);
-                    game.Press(Keys.Space);
-                    game.WaitFor(ScreenType.BOP_Menu);
-                }
-                finally
-                {
-                    Guide.SimulateTrialMode = true;
-                }
+                game.EnterGame(0, ScreenType.BOP_Menu);
+                game.Press(Keys.A);
+                game.WaitFor(ScreenType.BOP_CharacterSelect);
+                object select = Screen(ScreenType.BOP_CharacterSelect);
+                game.Press(Keys.Left);
+                Assert.Equal(2, GameFixture.Get<int[]>(select, "selection")[0]);
+                game.Press(Keys.Right);
+                game.Press(Keys.Right);
+                Assert.Equal(1, GameFixture.Get<int[]>(select, "selection")[0]);
+                game.Press(Keys.X);
+                Assert.True(GameFixture.Get<bool[]>(select, "altColor")[0]);
+                game.Press(Keys.Space);
+                game.WaitFor(ScreenType.BOP_Menu);
             });
         }
 
@@ -119,64 +111,56 @@ namespace LorroLor.Tests
         [InlineData(2)]
         public void EachFighterRunsJumpsAndUsesItsXAndBMoves(int character)
         {
-            game.Run(() =>
+            game.RunFullVersion(() =>
             {
-                try
+                StartFight(character);
+                Character me = Fighters[0];
+                // The moves come first, before the AI opponent has crossed the stage.
+                float x = me.Position.X;
+                switch (character)
                 {
-                    Guide.SimulateTrialMode = false;
-                    StartFight(character);
-                    Character me = Fighters[0];
-                    // The moves come first, before the AI opponent has crossed the stage.
-                    float x = me.Position.X;
-                    switch (character)
-                    {
-                        case 0:
-                            game.Press(Keys.B);
-                            Assert.True(GameFixture.Get<float>(me, "slipVal") > 0, "slide");
-                            Assert.Contains("jelly", game.Sounds);
-                            game.Press(Keys.A);
-                            game.Press(Keys.A);
-                            Assert.Equal(0, GameFixture.Get<int>(me, "jumpsLeft"));
-                            game.KeyDown(Keys.X);
-                            game.Frames(2);
-                            Assert.True(GameFixture.Get<bool>(me, "flat"), "glide");
-                            game.KeyUp(Keys.X);
-                            break;
-                        case 1:
-                            game.Press(Keys.X);
-                            Assert.True(System.Math.Abs(me.Position.X - x) > 100, "teleport");
-                            Assert.Contains("maskmagic", game.Sounds);
-                            game.Press(Keys.B);
-                            Assert.True(GameFixture.Get<float>(me, "cloneTimer") > 0, "clones");
-                            game.Press(Keys.A);
-                            game.Press(Keys.B);
-                            Assert.Contains("stomp", game.Sounds);
-                            break;
-                        case 2:
-                            game.Press(Keys.X);
-                            Assert.NotNull(GameFixture.Get<object>(me, "bolt"));
-                            Assert.Contains("fabricamagic", game.Sounds);
-                            game.Frames(40);
-                            game.Press(Keys.A);
-                            game.Press(Keys.B);
-                            Assert.Contains("teleport", game.Sounds);
-                            Assert.True(game.Until(() => me.IsState(PlayerState.OnGround), 2));
-                            game.Press(Keys.B);
-                            Assert.False(GameFixture.Get<bool>(me, "visible"), "invisible");
-                            Assert.Contains("invisible", game.Sounds);
-                            break;
-                    }
-                    game.Until(() => me.IsState(PlayerState.OnGround), 2);
-                    x = me.Position.X;
-                    game.Hold(x < 150 ? Keys.Right : Keys.Left, 10);
-                    Assert.NotEqual(x, me.Position.X);
-                    game.Press(Keys.A);
-                    Assert.True(me.Position.Y < 165, "jump");
+                    case 0:
+                        game.Press(Keys.B);
+                        Assert.True(GameFixture.Get<float>(me, "slipVal") > 0, "slide");
+                        Assert.Contains("jelly", game.Sounds);
+                        game.Press(Keys.A);
+                        game.Press(Keys.A);
+                        Assert.Equal(0, GameFixture.Get<int>(me, "jumpsLeft"));
+                        game.KeyDown(Keys.X);
+                        game.Frames(2);
+                        Assert.True(GameFixture.Get<bool>(me, "flat"), "glide");
+                        game.KeyUp(Keys.X);
+                        break;
+                    case 1:
+                        game.Press(Keys.X);
+                        Assert.True(System.Math.Abs(me.Position.X - x) > 100, "teleport");
+                        Assert.Contains("maskmagic", game.Sounds);
+                        game.Press(Keys.B);
+                        Assert.True(GameFixture.Get<float>(me, "cloneTimer") > 0, "clones");
+                        game.Press(Keys.A);
+                        game.Press(Keys.B);
+                        Assert.Contains("stomp", game.Sounds);
+                        break;
+                    case 2:
+                        game.Press(Keys.B);
+                        Assert.False(GameFixture.Get<bool>(me, "visible"), "invisible");
+                        Assert.Contains("invisible", game.Sounds);
+                        Assert.True(game.Until(() => GameFixture.Get<bool>(me, "visible"), 8), "never visible again");
+                        game.Press(Keys.X);
+                        Assert.NotNull(GameFixture.Get<object>(me, "bolt"));
+                        Assert.Contains("fabricamagic", game.Sounds);
+                        game.Frames(40);
+                        game.Press(Keys.A);
+                        game.Press(Keys.B);
+                        Assert.Contains("teleport", game.Sounds);
+                        break;
                 }
-                finally
-                {
-                    Guide.SimulateTrialMode = true;
-                }
+                game.Until(() => me.IsState(PlayerState.OnGround), 2);
+                x = me.Position.X;
+                game.Hold(x < 150 ? Keys.Right : Keys.Left, 10);
+                Assert.NotEqual(x, me.Position.X);
+                game.Press(Keys.A);
+                Assert.True(me.Position.Y < 165, "jump");
             });
         }
 

@@ -6,6 +6,7 @@ using System.Threading;
 using LorroLor.Managers;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -65,6 +66,23 @@ namespace LorroLor.Tests
             }
             if (error != null)
                 throw new Exception("On the game's thread: " + error.Message, error);
+        }
+
+        /// <summary>Runs the action as the full version: the test's own call turns trial mode off.</summary>
+        public void RunFullVersion(Action action)
+        {
+            Run(() =>
+            {
+                try
+                {
+                    Guide.SimulateTrialMode = false;
+                    action();
+                }
+                finally
+                {
+                    Guide.SimulateTrialMode = true;
+                }
+            });
         }
 
         public Game1 Game { get { return game; } }

@@ -27,13 +27,7 @@ namespace LorroLor.Tests
         void StartRound()
         {
             game.EnterGame(1, ScreenType.HIGH_HOPES_Menu);
-            game.Press(Keys.A);
-            game.WaitFor(ScreenType.HIGH_HOPES_Controls);
-            game.Press(Keys.A);
-            game.WaitFor(ScreenType.HIGH_HOPES_Register);
-            game.Press(Keys.A);
-            game.Press(Keys.Enter);
-            game.WaitFor(ScreenType.HIGH_HOPES_Game);
+            StartRoundFromTitle();
             game.KeyDown(Keys.A);
             Assert.True(game.Until(() => GameFixture.Get<bool>(Players[0], "active"), 5), "the intro did not end");
             game.KeyUp(Keys.A);
@@ -82,13 +76,7 @@ namespace LorroLor.Tests
                 game.WaitFor(ScreenType.HIGH_HOPES_Register);
                 game.Press(Keys.Space);
                 game.WaitFor(ScreenType.HIGH_HOPES_Menu);
-                game.Press(Keys.A);
-                game.WaitFor(ScreenType.HIGH_HOPES_Controls);
-                game.Press(Keys.A);
-                game.WaitFor(ScreenType.HIGH_HOPES_Register);
-                game.Press(Keys.A);
-                game.Press(Keys.Enter);
-                game.WaitFor(ScreenType.HIGH_HOPES_Game);
+                StartRoundFromTitle();
             });
         }
 
@@ -131,20 +119,12 @@ namespace LorroLor.Tests
         [Fact]
         public void FullVersionThrowsShoes()
         {
-            game.Run(() =>
+            game.RunFullVersion(() =>
             {
-                try
-                {
-                    Guide.SimulateTrialMode = false;
-                    StartRound();
-                    game.Press(Keys.B);
-                    Assert.Equal(2, GameFixture.Get<int>(Players[0], "Shoes"));
-                    Assert.Contains("throw", game.Sounds);
-                }
-                finally
-                {
-                    Guide.SimulateTrialMode = true;
-                }
+                StartRound();
+                game.Press(Keys.B);
+                Assert.Equal(2, GameFixture.Get<int>(Players[0], "Shoes"));
+                Assert.Contains("throw", game.Sounds);
             });
         }
 

@@ -83,32 +83,24 @@ namespace LorroLor.Tests
         [Fact]
         public void FullVersionLeftAndRightChooseTheStartLevel()
         {
-            game.Run(() =>
+            game.RunFullVersion(() =>
             {
-                try
+                game.EnterGame(4, ScreenType.TRIANGLE_MAN_PressStart);
+                object title = Globals.screens.GetScreen(ScreenType.TRIANGLE_MAN_PressStart);
+                var seen = new List<int>();
+                for (int i = 0; i < 9; i++)
                 {
-                    Guide.SimulateTrialMode = false;
-                    game.EnterGame(4, ScreenType.TRIANGLE_MAN_PressStart);
-                    object title = Globals.screens.GetScreen(ScreenType.TRIANGLE_MAN_PressStart);
-                    var seen = new List<int>();
-                    for (int i = 0; i < 9; i++)
-                    {
-                        game.Press(Keys.Right);
-                        seen.Add(GameFixture.Get<int>(title, "startLevel"));
-                    }
-                    Assert.Equal(new[] { 6, 11, 16, 21, 26, 31, 36, 40, 40 }, seen);
+                    game.Press(Keys.Right);
+                    seen.Add(GameFixture.Get<int>(title, "startLevel"));
+                }
+                Assert.Equal(new[] { 6, 11, 16, 21, 26, 31, 36, 40, 40 }, seen);
+                game.Press(Keys.Left);
+                Assert.Equal(36, GameFixture.Get<int>(title, "startLevel"));
+                for (int i = 0; i < 8; i++)
                     game.Press(Keys.Left);
-                    Assert.Equal(36, GameFixture.Get<int>(title, "startLevel"));
-                    for (int i = 0; i < 8; i++)
-                        game.Press(Keys.Left);
-                    Assert.Equal(1, GameFixture.Get<int>(title, "startLevel"));
-                    game.Press(Keys.Space);
-                    game.WaitFor(ScreenType.Menu);
-                }
-                finally
-                {
-                    Guide.SimulateTrialMode = true;
-                }
+                Assert.Equal(1, GameFixture.Get<int>(title, "startLevel"));
+                game.Press(Keys.Space);
+                game.WaitFor(ScreenType.Menu);
             });
         }
 
@@ -162,87 +154,63 @@ namespace LorroLor.Tests
         [Fact]
         public void SpikesKillAndTheLevelRestarts()
         {
-            game.Run(() =>
+            game.RunFullVersion(() =>
             {
-                try
-                {
-                    Guide.SimulateTrialMode = false;
-                    Start(11);
-                    Assert.Equal(11, LevelNumber);
-                    Assert.Contains(Objects, o => o is Spikes);
-                    game.KeyDown(Keys.Right);
-                    Assert.True(game.Until(() => Deaths == 1, 5), "the spikes did not kill");
-                    game.KeyUp(Keys.Right);
-                    Assert.Equal(11, LevelNumber);
-                    Assert.True(Me.Position.X < 64, "not back at the start");
-                }
-                finally
-                {
-                    Guide.SimulateTrialMode = true;
-                }
+                Start(11);
+                Assert.Equal(11, LevelNumber);
+                Assert.Contains(Objects, o => o is Spikes);
+                game.KeyDown(Keys.Right);
+                Assert.True(game.Until(() => Deaths == 1, 5), "the spikes did not kill");
+                game.KeyUp(Keys.Right);
+                Assert.Equal(11, LevelNumber);
+                Assert.True(Me.Position.X < 64, "not back at the start");
             });
         }
 
         [Fact]
         public void XFlipsTheSwitchThatOpensItsBarriers()
         {
-            game.Run(() =>
+            game.RunFullVersion(() =>
             {
-                try
-                {
-                    Guide.SimulateTrialMode = false;
-                    Start(6);
-                    Assert.Equal(6, LevelNumber);
-                    List<Barrier> solid = Objects.OfType<Barrier>().Where(b => (bool)b.GetParam("State")).ToList();
-                    List<Barrier> open = Objects.OfType<Barrier>().Where(b => !(bool)b.GetParam("State")).ToList();
-                    Assert.NotEmpty(solid);
-                    Assert.NotEmpty(open);
-                    GameObject lever = Objects.OfType<Switch>().Single();
-                    game.KeyDown(Keys.Right);
-                    Assert.True(game.Until(() => Me.Position.X > lever.Position.X - 4, 5));
-                    game.KeyUp(Keys.Right);
-                    game.Frames(10);
-                    game.Press(Keys.X);
-                    Assert.Contains("switch", game.Sounds);
-                    Assert.All(solid, b => Assert.False((bool)b.GetParam("State")));
-                    Assert.All(open, b => Assert.True((bool)b.GetParam("State")));
-                    WalkToTheDoor();
-                    Assert.Equal(7, LevelNumber);
-                }
-                finally
-                {
-                    Guide.SimulateTrialMode = true;
-                }
+                Start(6);
+                Assert.Equal(6, LevelNumber);
+                List<Barrier> solid = Objects.OfType<Barrier>().Where(b => (bool)b.GetParam("State")).ToList();
+                List<Barrier> open = Objects.OfType<Barrier>().Where(b => !(bool)b.GetParam("State")).ToList();
+                Assert.NotEmpty(solid);
+                Assert.NotEmpty(open);
+                GameObject lever = Objects.OfType<Switch>().Single();
+                game.KeyDown(Keys.Right);
+                Assert.True(game.Until(() => Me.Position.X > lever.Position.X - 4, 5));
+                game.KeyUp(Keys.Right);
+                game.Frames(10);
+                game.Press(Keys.X);
+                Assert.Contains("switch", game.Sounds);
+                Assert.All(solid, b => Assert.False((bool)b.GetParam("State")));
+                Assert.All(open, b => Assert.True((bool)b.GetParam("State")));
+                WalkToTheDoor();
+                Assert.Equal(7, LevelNumber);
             });
         }
 
         [Fact]
         public void TheLastLevelFollowsACoinLevelAndLeavingItReturnsToTheTitle()
         {
-            game.Run(() =>
+            game.RunFullVersion(() =>
             {
-                try
-                {
-                    Guide.SimulateTrialMode = false;
-                    Start(40);
-                    Assert.Equal(40, LevelNumber);
-                    WalkToTheDoor();
-                    Assert.Equal(41, LevelNumber);
-                    Door door = Objects.OfType<Door>().Single();
-                    Assert.False((bool)door.GetParam("State"));
-                    game.KeyDown(Keys.Right);
-                    Assert.True(game.Until(() => (bool)door.GetParam("State"), 5), "the coin did not open the door");
-                    Assert.Contains("coin", game.Sounds);
-                    game.KeyUp(Keys.Right);
-                    WalkToTheDoor();
-                    Assert.Equal(42, LevelNumber);
-                    WalkToTheDoor();
-                    game.WaitFor(ScreenType.TRIANGLE_MAN_PressStart);
-                }
-                finally
-                {
-                    Guide.SimulateTrialMode = true;
-                }
+                Start(40);
+                Assert.Equal(40, LevelNumber);
+                WalkToTheDoor();
+                Assert.Equal(41, LevelNumber);
+                Door door = Objects.OfType<Door>().Single();
+                Assert.False((bool)door.GetParam("State"));
+                game.KeyDown(Keys.Right);
+                Assert.True(game.Until(() => (bool)door.GetParam("State"), 5), "the coin did not open the door");
+                Assert.Contains("coin", game.Sounds);
+                game.KeyUp(Keys.Right);
+                WalkToTheDoor();
+                Assert.Equal(42, LevelNumber);
+                WalkToTheDoor();
+                game.WaitFor(ScreenType.TRIANGLE_MAN_PressStart);
             });
         }
 
