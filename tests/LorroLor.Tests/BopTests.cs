@@ -58,9 +58,7 @@ namespace LorroLor.Tests
                 Assert.Equal(0, GameFixture.Get<int>(title, "option"));
                 game.Press(Keys.Down);
                 game.Press(Keys.A);
-                game.WaitFor(ScreenType.Menu);
-                Assert.Equal(1280, Globals.SCREEN_WIDTH);
-                Assert.True(game.BankHas("credits"));
+                game.ExpectMainMenu();
             });
         }
 
@@ -156,9 +154,13 @@ namespace LorroLor.Tests
                         break;
                 }
                 game.Until(() => me.IsState(PlayerState.OnGround), 2);
-                x = me.Position.X;
-                game.Hold(x < 150 ? Keys.Right : Keys.Left, 10);
-                Assert.NotEqual(x, me.Position.X);
+                // Arrows push the fighter (the inertia counts: a confused one may be pushed
+                // into the wall).
+                game.Until(() => System.Math.Abs(me.Inertia.X) < 1, 3);
+                game.KeyDown(me.Position.X < 150 ? Keys.Right : Keys.Left);
+                game.Frames(5);
+                Assert.True(System.Math.Abs(me.Inertia.X) > 10, "arrows did not push");
+                game.KeysUp();
                 game.Press(Keys.A);
                 Assert.True(me.Position.Y < 165, "jump");
             });
@@ -209,9 +211,7 @@ namespace LorroLor.Tests
                 game.Press(Keys.Enter);
                 game.Press(Keys.Up);
                 game.Press(Keys.A);
-                game.WaitFor(ScreenType.Menu);
-                Assert.Equal(1280, Globals.SCREEN_WIDTH);
-                Assert.True(game.BankHas("credits"));
+                game.ExpectMainMenu();
             });
         }
     }

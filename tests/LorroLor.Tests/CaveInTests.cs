@@ -75,8 +75,7 @@ namespace LorroLor.Tests
                 game.Press(Keys.Down);
                 Assert.Equal(0, Board.Selection);
                 Choose(3);
-                game.WaitFor(ScreenType.Menu);
-                Assert.True(game.BankHas("credits"));
+                game.ExpectMainMenu();
             });
         }
 
@@ -266,8 +265,7 @@ namespace LorroLor.Tests
                 RoundBoardDown();
                 game.Press(Keys.Up);
                 game.Press(Keys.A);
-                game.WaitFor(ScreenType.Menu);
-                Assert.True(game.BankHas("credits"));
+                game.ExpectMainMenu();
             });
         }
     }

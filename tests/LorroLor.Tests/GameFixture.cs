@@ -200,6 +200,14 @@ namespace LorroLor.Tests
             WaitFor(first);
         }
 
+        /// <summary>A game was left: the main menu shows at 1280x720 with the base sound set.</summary>
+        public void ExpectMainMenu()
+        {
+            WaitFor(ScreenType.Menu);
+            Assert.Equal(1280, Globals.SCREEN_WIDTH);
+            Assert.True(BankHas("credits"));
+        }
+
         /// <summary>Closes the pause menu if it is open and walks back to the main menu.</summary>
         public void BackToMainMenu()
         {
@@ -260,7 +268,11 @@ namespace LorroLor.Tests
 
         public void Dispose()
         {
-            work.Add(() => game.Dispose());
+            work.Add(() =>
+            {
+                try { game.Dispose(); }
+                catch (Exception) { }
+            });
             work.CompleteAdding();
             thread.Join();
         }

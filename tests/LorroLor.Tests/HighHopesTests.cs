@@ -43,9 +43,7 @@ namespace LorroLor.Tests
                 Assert.Equal("music", Globals.audio.GetCurrentMusic().Name);
                 Assert.True(game.BankHas("rain"));
                 game.Press(Keys.Space);
-                game.WaitFor(ScreenType.Menu);
-                Assert.Equal(1280, Globals.SCREEN_WIDTH);
-                Assert.True(game.BankHas("credits"));
+                game.ExpectMainMenu();
             });
         }
 
@@ -155,8 +153,7 @@ namespace LorroLor.Tests
                 game.KeyUp(Keys.Tab);
                 game.Frames(2);
                 game.Press(Keys.Space);
-                game.WaitFor(ScreenType.Menu);
-                Assert.Equal(1280, Globals.SCREEN_WIDTH);
+                game.ExpectMainMenu();
             });
         }
 
@@ -178,8 +175,7 @@ namespace LorroLor.Tests
                 game.Press(Keys.Enter);
                 game.Press(Keys.Up);
                 game.Press(Keys.A);
-                game.WaitFor(ScreenType.Menu);
-                Assert.True(game.BankHas("credits"));
+                game.ExpectMainMenu();
             });
         }
 

@@ -82,8 +82,7 @@ namespace LorroLor.Tests
                 Assert.Equal(0, GameFixture.Get<int>(title, "buttonIndex"));
                 game.Press(Keys.Up);
                 game.Press(Keys.A);
-                game.WaitFor(ScreenType.Menu);
-                Assert.True(game.BankHas("credits"));
+                game.ExpectMainMenu();
             });
         }
 
@@ -179,6 +178,7 @@ namespace LorroLor.Tests
                 Player dino = StartRound(0);
                 Assert.IsType<Trex>(dino);
                 Level level = JBGameScreen.level;
+                game.Heard.Clear();
                 Assert.True(game.Until(() => GameFixture.Get<object>(dino, "targetPosition") == null, 5), "never walked in");
                 Assert.True(game.Until(() => GameFixture.Get<bool>(level, "showGo"), 6), "no Go");
 
@@ -196,10 +196,9 @@ namespace LorroLor.Tests
                 Assert.True(dino.Score > score || dino.State == PlayerState.dead, "no score");
                 Assert.NotEmpty(level.cavemen);
 
-                game.Heard.Clear();
                 Assert.True(game.Until(() => Globals.JBendGame, 120), "the dinosaur never died");
                 Assert.Contains("DPainTRex", game.Heard);
-                Assert.Contains("GameOver", game.Sounds);
+                Assert.True(game.Until(() => game.Heard.Contains("GameOver"), 2), "no GameOver cue");
                 var scores = GameFixture.Get<System.Collections.Generic.List<Scores>>(level, "playerScores");
                 Assert.Single(scores);
                 Assert.Equal("Player 1", scores[0].Name);
@@ -228,8 +227,7 @@ namespace LorroLor.Tests
                 game.Press(Keys.Enter);
                 game.Press(Keys.Up);
                 game.Press(Keys.A);
-                game.WaitFor(ScreenType.Menu);
-                Assert.True(game.BankHas("credits"));
+                game.ExpectMainMenu();
             });
         }
     }

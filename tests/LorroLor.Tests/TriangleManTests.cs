@@ -74,9 +74,7 @@ namespace LorroLor.Tests
                 game.Press(Keys.Right);
                 Assert.Equal(1, GameFixture.Get<int>(Globals.screens.GetScreen(ScreenType.TRIANGLE_MAN_PressStart), "startLevel"));
                 game.Press(Keys.Space);
-                game.WaitFor(ScreenType.Menu);
-                Assert.Equal(1280, Globals.SCREEN_WIDTH);
-                Assert.True(game.BankHas("credits"));
+                game.ExpectMainMenu();
             });
         }
 
@@ -234,9 +232,7 @@ namespace LorroLor.Tests
                 game.Press(Keys.Enter);
                 game.Press(Keys.Up);
                 game.Press(Keys.A);
-                game.WaitFor(ScreenType.Menu);
-                Assert.Equal(1280, Globals.SCREEN_WIDTH);
-                Assert.True(game.BankHas("credits"));
+                game.ExpectMainMenu();
             });
         }
     }
