@@ -166,6 +166,34 @@ namespace LorroLor.Tests
         }
 
         [Fact]
+        public void UpClimbsTheLadderAndDownClimbsBack()
+        {
+            game.RunFullVersion(() =>
+            {
+                Start();
+                WalkToTheDoor();
+                for (int i = 0; i < 5; i++)
+                    Die();
+                game.Frames(2);
+                game.Press(Keys.Enter);
+                game.Press(Keys.Down);
+                game.Press(Keys.A);
+                Assert.Equal("Up the Ladder", Map.name);
+                game.KeyDown(Keys.Right);
+                Assert.True(game.Until(() => Me.Position.X >= 88, 5), "never reached the ladder");
+                game.KeyUp(Keys.Right);
+                game.Frames(20);
+                float foot = Me.Position.Y;
+                game.KeyDown(Keys.Up);
+                Assert.True(game.Until(() => Me.Position.Y < foot - 32, 3), "Up did not climb up");
+                game.KeyUp(Keys.Up);
+                game.KeyDown(Keys.Down);
+                Assert.True(game.Until(() => Me.Position.Y >= foot, 3), "Down did not climb down");
+                game.KeyUp(Keys.Down);
+            });
+        }
+
+        [Fact]
         public void XFlipsTheSwitchThatOpensItsBarriers()
         {
             game.RunFullVersion(() =>

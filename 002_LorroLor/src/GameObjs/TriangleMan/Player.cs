@@ -382,12 +382,12 @@ namespace LorroLor.GameObjs.TriangleMan
                     Die(false);
                 }
 
-                // A positive stick Y (up) climbs up, which is -1 on screen.
-                if (Globals.controls.GetLeftThumbstickValue(0).Y > 0.5f || Globals.controls.IsButtonDown(0, Buttons.DPadUp))
+                // A negative stick Y climbs up, since -1 means upward on screen.
+                if (Globals.controls.GetLeftThumbstickValue(0).Y < -0.5f || Globals.controls.IsButtonDown(0, Buttons.DPadUp))
                 {
                     TryClimb(level, -1);
                 }
-                else if (Globals.controls.GetLeftThumbstickValue(0).Y < -0.5f || Globals.controls.IsButtonDown(0, Buttons.DPadDown))
+                else if (Globals.controls.GetLeftThumbstickValue(0).Y > 0.5f || Globals.controls.IsButtonDown(0, Buttons.DPadDown))
                 {
                     TryClimb(level, 1);
                 }
