@@ -1,5 +1,8 @@
+using System;
 using System.IO;
+using System.Reflection;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content.Pipeline;
 using TriangleManLevelLib;
 using Xunit;
 
@@ -14,7 +17,10 @@ namespace LorroLor.Tests
             try
             {
                 LevelSource source = new LevelImporter().Import(file, null);
-                return new LevelProcessor().Process(source, null);
+                // The processor is the one the importer names, as in the content build.
+                string name = typeof(LevelImporter).GetCustomAttribute<ContentImporterAttribute>().DefaultProcessor;
+                var processor = (ContentProcessor<LevelSource, Level>)Activator.CreateInstance(typeof(LevelImporter).Assembly.GetType("TriangleManLevelLib." + name));
+                return processor.Process(source, null);
             }
             finally
             {
