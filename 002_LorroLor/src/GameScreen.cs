@@ -544,7 +544,7 @@ namespace LorroLor
                                 // Thrown items are culled only here, in the collision loop, so
                                 // after the ending freezes that loop they are removed only by the
                                 // Clear below.
-                                if (ti.position.X < 35 || ti.position.X > 1059 || ti.position.Y > levelBottom)
+                                if (ti.position.X < -35 || ti.position.X > 1059 || ti.position.Y > levelBottom)
                                 {
                                     ti.active = false;
                                 }
@@ -682,6 +682,7 @@ namespace LorroLor
                 {
                     if (Globals.controls.IsButtonJustPressed(0, Buttons.A) || Globals.controls.IsButtonJustPressed(1, Buttons.A))
                     {
+                        Globals.audio.StopSound(rain);
                         Globals.screens.TransitionScreen(ScreenType.HIGH_HOPES_Register, TransitionType.Fade, Color.Black);
                     }
                     if (Globals.controls.IsButtonJustPressed(0, Buttons.Back) || Globals.controls.IsButtonJustPressed(1, Buttons.Back))

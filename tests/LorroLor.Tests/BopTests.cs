@@ -1,4 +1,5 @@
 using LorroLor.GameObjs.Bop;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -100,6 +101,43 @@ namespace LorroLor.Tests
                 Assert.True(GameFixture.Get<bool[]>(select, "altColor")[0]);
                 game.Press(Keys.Space);
                 game.WaitFor(ScreenType.BOP_Menu);
+            });
+        }
+
+        [Fact]
+        public void ASecondPadJoinsWithStartAndWhoeverJoinsAfterOneLeftMustConfirmToo()
+        {
+            game.RunFullVersion(() =>
+            {
+                // Pad Two on the keyboard through the program's own custom mapping.
+                GamepadEmulationControlsDefinition two = new GamepadEmulationControlsDefinition();
+                two.mapping[Buttons.Start] = Keys.T;
+                two.mapping[Buttons.A] = Keys.R;
+                two.mapping[Buttons.Back] = Keys.G;
+                Globals.controls.DefineEmulationControls(PlayerIndex.Two, two);
+                try
+                {
+                    game.EnterGame(0, ScreenType.BOP_Menu);
+                    game.Press(Keys.A);
+                    game.WaitFor(ScreenType.BOP_CharacterSelect);
+                    object select = Screen(ScreenType.BOP_CharacterSelect);
+                    game.Press(Keys.T);
+                    Assert.True(GameFixture.Get<bool>(select, "secondPlayerActive"));
+                    game.Press(Keys.R);
+                    game.Press(Keys.G);
+                    Assert.False(GameFixture.Get<bool>(select, "secondPlayerActive"));
+
+                    game.Press(Keys.T);
+                    game.Press(Keys.A);
+                    Assert.False(game.Fading, "started without player two's pick");
+                    game.Press(Keys.R);
+                    game.WaitFor(ScreenType.BOP_Game);
+                    Assert.False(Fighters[1].isAI);
+                }
+                finally
+                {
+                    Globals.controls.DefineEmulationControls(PlayerIndex.Two, new GamepadEmulationControlsDefinition());
+                }
             });
         }
 

@@ -66,6 +66,8 @@ namespace LorroLor.Tests
                 Assert.False(Globals.HH_playerIsPlaying[1]);
                 game.Press(Keys.B);
                 Assert.False(Globals.HH_playerIsPlaying[0]);
+                Assert.False(game.Fading, "leaving the slot left the screen too");
+                game.Press(Keys.B);
                 game.WaitFor(ScreenType.HIGH_HOPES_Menu);
 
                 game.Press(Keys.A);

@@ -1,5 +1,6 @@
 using System;
 using LorroLor.GameObjs.JurassicBar;
+using LorroLor.GameObjs.JurassicBar.Cavemen;
 using LorroLor.GameObjs.JurassicBar.Players;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
@@ -126,6 +127,9 @@ namespace LorroLor.Tests
                 ToTitleMenu();
                 game.Press(Keys.A);
                 game.WaitFor(ScreenType.JURASSIC_BAR_Menu);
+                // A full-version round may have left the arrow on a later dinosaur.
+                for (int i = 0; i < 4 && GameFixture.Get<int>(Slot(0), "SelectionIconLocationMultiplier") != 0; i++)
+                    game.Press(Keys.Right);
                 game.Press(Keys.Right);
                 Assert.Equal(1, GameFixture.Get<int>(Slot(0), "SelectionIconLocationMultiplier"));
                 game.Press(Keys.Right);
@@ -141,6 +145,7 @@ namespace LorroLor.Tests
                 Assert.Equal(2, GameFixture.Get<int>(Slot(0), "SelectedDinosaur"));
                 game.Press(Keys.B);
                 Assert.Equal(0, GameFixture.Get<int>(Slot(0), "SelectedDinosaur"));
+                Assert.False(GameFixture.Get<bool>(Screen(ScreenType.JURASSIC_BAR_Menu), "drawGameStartsTimer"), "the countdown goes on without a pick");
                 game.Press(Keys.A);
                 game.Seconds(2);
                 Assert.Equal(ScreenType.JURASSIC_BAR_Menu, game.Screen);
@@ -206,6 +211,62 @@ namespace LorroLor.Tests
 
                 game.WaitFor(ScreenType.JURASSIC_BAR_Menu, 8);
                 Assert.True(GameFixture.Get<bool>(Slot(0), "InGame"));
+            });
+        }
+
+        /// <summary>
+        /// Once the dinosaur has walked in, puts cavemen at the given distances from it toward the
+        /// middle of the screen, in that order, standing still where every hit box reaches them.
+        /// </summary>
+        Caveman[] StandingCavemen(Player dino, params float[] distances)
+        {
+            Assert.True(game.Until(() => GameFixture.Get<object>(dino, "targetPosition") == null, 5), "never walked in");
+            Level level = JBGameScreen.level;
+            level.cavemen.Clear();
+            foreach (float x in distances)
+            {
+                Caveman caveman = new Caveman(dino.position + new Vector2(dino.position.X < 640 ? x : -x, 0), FacingDirection.Left, level, CavemanType.melee);
+                GameFixture.Set(caveman, "state", CavemanState.stop);
+                GameFixture.Set(caveman, "collisionRectangle", new Rectangle(-5000, -5000, 10000, 10000));
+                level.cavemen.Add(caveman);
+            }
+            return level.cavemen.ToArray();
+        }
+
+        [Fact]
+        public void TheBiteEatsTheNearestOfSeveralCavemenAndScoresOnce()
+        {
+            game.Run(() =>
+            {
+                ToTitleMenu();
+                Player dino = StartRound(0);
+                Assert.True(game.Until(() => dino.SpecialPowerUpAmount >= 1 && dino.State == PlayerState.idle, 30), "no special");
+                Caveman[] cavemen = StandingCavemen(dino, 800, 400, 0);
+                int score = dino.Score;
+                game.Press(Keys.B);
+                Assert.True(game.Until(() => cavemen[2].eaten, 3), "nothing eaten");
+                Assert.False(cavemen[0].eaten || cavemen[1].eaten);
+                Assert.Equal(1, dino.RevengeCount);
+                // One kill's points, plus at most one tick of the points a second for staying
+                // alive (both scale with the difficulty, here below 3).
+                int kill = (Difficulty + 1) * 5;
+                Assert.InRange(dino.Score - score, kill, kill + Difficulty + 1);
+            });
+        }
+
+        [Fact]
+        public void TheNeckSwingEndsWithNobodyHitSoTheNextSwingHitsAgain()
+        {
+            game.RunFullVersion(() =>
+            {
+                ToTitleMenu();
+                Player dino = StartRound(3);
+                Assert.IsType<Brachio>(dino);
+                StandingCavemen(dino, 0);
+                game.Press(Keys.A);
+                Assert.Equal(PlayerState.attackA, dino.State);
+                Assert.True(game.Until(() => dino.State == PlayerState.idle, 3), "the swing never ended");
+                Assert.Empty(GameFixture.Get<System.Collections.Generic.List<Caveman>>(dino, "alreadyHitCaveman"));
             });
         }
 

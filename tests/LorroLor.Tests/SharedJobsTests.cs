@@ -207,6 +207,38 @@ namespace LorroLor.Tests
         }
 
         [Fact]
+        public void ATimerMayClearTheTimersFromItsCallback()
+        {
+            game.Run(() =>
+            {
+                bool later = false;
+                Globals.time.SetTimer(0, information => Globals.time.clearCurrentTimers(), null);
+                Globals.time.SetTimer(0.5f, information => later = true, null);
+                game.Seconds(1);
+                Assert.False(later);
+            });
+        }
+
+        [Fact]
+        public void HeldKeysAndButtonsCountTheirTimeAndNobodysPressMatchesNoSlot()
+        {
+            game.Run(() =>
+            {
+                game.KeyDown(Keys.Left);
+                game.Seconds(0.5f);
+                Assert.InRange(Globals.controls.GetKeyHeldTime(Keys.Left), 0.4f, 0.6f);
+                Assert.InRange(Globals.controls.GetButtonHeldTime(0, Buttons.LeftThumbstickLeft), 0.4f, 0.6f);
+                game.KeyUp(Keys.Left);
+                game.Frames(1);
+                Assert.Equal(0f, Globals.controls.GetKeyHeldTime(Keys.Left));
+                Assert.Equal(0f, Globals.controls.GetButtonHeldTime(0, Buttons.LeftThumbstickLeft));
+
+                Assert.Null(Globals.controls.GetWhoJustPressed(Buttons.Start));
+                Assert.False(Globals.controls.ActivePlayerSet(Globals.controls.GetWhoJustPressed(Buttons.Start)));
+            });
+        }
+
+        [Fact]
         public void AltEnterTogglesFullscreenAndTheSceneKeepsDrawing()
         {
             game.Run(() =>

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using LorroLor.GameObjs.TriangleMan;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using TriangleManLevelLib;
@@ -238,6 +239,16 @@ namespace LorroLor.Tests
                 WalkToTheDoor();
                 game.WaitFor(ScreenType.TRIANGLE_MAN_PressStart);
             });
+        }
+
+        [Fact]
+        public void TheThirdTileSetDrawsEarthUnderAShorterRowAsExposed()
+        {
+            string[] rows = Enumerable.Repeat("####", 11).ToArray();
+            rows[3] = "#";
+            Level level = new Level("Short rows\n" + string.Join("\n", rows));
+            Assert.Equal(new Vector2(9, 3), LevelRenderer.GetTileMapping('#', 2, level, 2, 4));
+            Assert.Equal(new Vector2(8, 3), LevelRenderer.GetTileMapping('#', 2, level, 0, 4));
         }
 
         [Fact]

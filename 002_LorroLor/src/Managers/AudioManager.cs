@@ -105,6 +105,7 @@ namespace LorroLor.Managers
             }
             catch
             {
+                currentMusic = null;
             }
         }
 

@@ -505,6 +505,7 @@ namespace LorroLor.Managers
         public void DefineEmulationControls(PlayerIndex player, GamepadEmulationControlsDefinition controlsDefinition)
         {
             controlsDefinitions[(int)player] = controlsDefinition;
+            gamePadStates[(int)player].SetEmulationControlsDefinition(controlsDefinition);
         }
 
         /// <summary>
@@ -528,8 +529,8 @@ namespace LorroLor.Managers
             keysPressed = keyboardState.GetPressedKeys().Where((Keys key) => { return oldKeyboardState.IsKeyUp(key); }).ToList();
             keysReleased = oldKeyboardState.GetPressedKeys().Where((Keys key) => { return keyboardState.IsKeyUp(key); }).ToList();
 
-            // Only keys already in keyHeldTime are reset or timed. Held time grows by
-            // Globals.time.elapsed per frame, e.g. three frames at 0.016 give 0.048.
+            // A key enters keyHeldTime when first held and is reset to 0 on release. Held time
+            // grows by Globals.time.elapsed per frame, e.g. three frames at 0.016 give 0.048.
             foreach (Keys k in keyHeldTime.Keys)
             {
                 if (keyboardState.IsKeyUp(k))
@@ -545,13 +546,17 @@ namespace LorroLor.Managers
                 {
                     keyHeldTime[k] += Globals.time.elapsed;
                 }
+                else
+                {
+                    keyHeldTime[k] = Globals.time.elapsed;
+                }
 
             }
 
 
             // Alt+Enter is detected on the Enter edge with Alt held, so holding both toggles
             // fullscreen only once.
-            if(IsKeyDown(Keys.LeftAlt) || IsKeyDown(Keys.RightAlt))
+            if(AltEnterTogglesFullscreen && (IsKeyDown(Keys.LeftAlt) || IsKeyDown(Keys.RightAlt)))
             {
                 if(keysPressed.Contains(Keys.Enter))
                 {
@@ -571,8 +576,8 @@ namespace LorroLor.Managers
         }
 
         /// <summary>
-        /// Keeps a per-pad history of button press edges. Pads whose input is ignored record
-        /// nothing.
+        /// Keeps a per-pad history of button press edges and how long each button is held. Pads
+        /// whose input is ignored record nothing.
         /// </summary>
         private void UpdateButtonLists()
         {
@@ -589,6 +594,9 @@ namespace LorroLor.Managers
                 // Iterate through all buttons
                 foreach (Buttons button in GetValues<Buttons>())
                 {
+                    // Held time grows while the button is down and drops to 0 when it is up.
+                    buttonHeldTime[(int)i][button] = state.IsButtonDown(button) ? ButtonHeldTime(i, button) + Globals.time.elapsed : 0.0f;
+
                     if (state.IsButtonDown(button) && oldState.IsButtonUp(button))
                     {
                         buttonLists[(int)i].Add(button);
@@ -1173,13 +1181,14 @@ namespace LorroLor.Managers
             return activePlayerSet[activePlayer];
         }
         /// <summary>
-        /// Compares against each filled slot; unassigned slots yield null and never match.
+        /// Compares against each filled slot; unassigned slots yield null and never match, and a
+        /// null pad matches no slot.
         /// </summary>
         public bool ActivePlayerSet(PlayerIndex? who)
         {
             for (int i = 0; i < 4; i++)
             {
-                if (GetPlayerIndexForActivePlayer(i) == who.Value)
+                if (who.HasValue && GetPlayerIndexForActivePlayer(i) == who.Value)
                 {
                     return true;
                 }

@@ -106,6 +106,7 @@ namespace LorroLor.Managers
         /// </summary>
         public void ResetRenderSize(int width, int height)
         {
+            unprocessedScene?.Dispose();
             unprocessedScene = new RenderTarget2D(GraphicsDevice, width, height);
         }
 
@@ -118,6 +119,10 @@ namespace LorroLor.Managers
             int width = Globals.graphics.GraphicsDevice.Viewport.Width;
             int height = Globals.graphics.GraphicsDevice.Viewport.Height;
 
+            // The old targets are released before they are replaced.
+            buffer?.Dispose();
+            unprocessedScene?.Dispose();
+            effectBuffer?.Dispose();
             buffer = new RenderTarget2D(GraphicsDevice, width, height);
             unprocessedScene = new RenderTarget2D(GraphicsDevice, Globals.SCREEN_WIDTH, Globals.SCREEN_HEIGHT);
             effectBuffer = new RenderTarget2D(GraphicsDevice, Globals.SCREEN_WIDTH, Globals.SCREEN_HEIGHT);
@@ -148,7 +153,7 @@ namespace LorroLor.Managers
             if (fadeState != FadeState.Static)
             {
                 //If the crossfade, then once we start fading, switch in the new screen
-                if (currentTransition == TransitionType.Crossfade && fadeAmount == 0)
+                if (currentTransition == TransitionType.Crossfade && fadeState == FadeState.FadingOut && fadeAmount == 0)
                     screens[nextScreen].SwitchIn();
 
                 // The fade takes about 1 / fadeSpeed seconds per half; at fadeSpeed 2 each half
@@ -438,11 +443,12 @@ namespace LorroLor.Managers
             }
             if (fadeState == FadeState.FadingIn)
             {
-                // FadeIn can be called without a transition, which leaves nextScreen as None; in
-                // that case the current screen is faded instead.
+                // FadeIn can be called without a transition, which leaves nextScreen as None; it
+                // is then set to the current screen. The current screen is the one faded in
+                // either way, since nextScreen may still name an earlier transition's target.
                 if (nextScreen == ScreenType.None)
                     nextScreen = currentScreen;
-                screens[nextScreen].Draw();
+                screens[currentScreen].Draw();
 
                 Color c = fadeColour;
                 // This is the reverse of fading out: the overlay starts fully opaque and clears as

@@ -133,12 +133,12 @@ namespace LorroLor.Managers
 
                 if (timer.timeLeft <= 0)
                 {
-                    // The callback runs before removal; if it adds timers they go to the end and
-                    // may fire this same update, and clearing the list inside it can break this
-                    // loop.
-                    timer.eventHandler(timer.information);
-
+                    // The timer is removed before its callback runs; if the callback adds timers
+                    // they go to the end and may fire this same update, and if it clears the list
+                    // this loop simply ends.
                     timers.RemoveAt(i);
+
+                    timer.eventHandler(timer.information);
                 }
                 else
                     ++i; //Only advance i if we didn't remove anything

@@ -87,6 +87,7 @@ namespace LorroLor.GameObjs.Bop
 						this.position.X -= 160 - Globals.random.Next(20);
 					}
 					teleportTimer = 2;
+					wannaTeleport = false;
 					Globals.audio.PlaySound("maskmagic");
 				}
 				if (wannaClone && cloneTimer <= 0 && !cloned)
@@ -196,6 +197,8 @@ namespace LorroLor.GameObjs.Bop
 			}
 			if (this.IsState(PlayerState.OnGround) && teleportTimer <= 0 && mood == AIMood.Dodging && AIteleportTimer <= 0)
 			{
+				// Starting above 0 starts the 5 s teleport cooldown.
+				AIteleportTimer = .1f;
 				wannaTeleport = true;
 			}
 			if (this.IsState(PlayerState.OnGround) && cloneTimer <= 0 && AIcloneTimer <= 0)

@@ -184,8 +184,9 @@ namespace LorroLor.GameObjs.CaveIn
             options[2] = option3;
             options[3] = option4;
 
-            // Count takes the last non-empty option from the second on; if the first three options
-            // after the first are all empty the count keeps its old value.
+            // Count takes the last non-empty option from the second on, or 1 when only the first
+            // is given.
+            numOfOptions = 1;
             if (option2 != "")
                 numOfOptions = 2;
             if (option3 != "")

@@ -126,6 +126,7 @@ namespace LorroLor.GameObjs.HighHopes
             {
                 active = false;
                 stunned = true;
+                return;
             }
 
             // While dead the player flies straight to the respawn point at 2400 units per second,

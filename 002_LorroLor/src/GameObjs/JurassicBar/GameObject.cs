@@ -126,10 +126,10 @@ namespace LorroLor.GameObjs.JurassicBar
             Rectangle thisRectangle = this.boundingBox;
             // Each box shrinks by 30% of its width and height, 15% per side. A 100x60 box becomes
             // 70x42.
-            thisRectangle.Inflate((int)(this.boundingBox.Width * -.3f), (int)(this.boundingBox.Height * -.3f));
+            thisRectangle.Inflate((int)(this.boundingBox.Width * -.15f), (int)(this.boundingBox.Height * -.15f));
 
             Rectangle otherRectangle = otherObject.boundingBox;
-            otherRectangle.Inflate((int)(otherObject.boundingBox.Width * -.3f), (int)(otherObject.boundingBox.Height * -.3f));
+            otherRectangle.Inflate((int)(otherObject.boundingBox.Width * -.15f), (int)(otherObject.boundingBox.Height * -.15f));
 
 
             float distance = (this.position - otherObject.position).Length();

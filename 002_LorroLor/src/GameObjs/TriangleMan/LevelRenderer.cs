@@ -58,9 +58,9 @@ namespace LorroLor.GameObjs.TriangleMan
                     else if (set == 2)
                     {
                         // In set 2, earth with earth above, or on the top row, uses a different
-                        // tile from exposed earth; this indexes the row above by column and
-                        // assumes it is long enough.
-                        if (y == 0 || level.tiles[y - 1][x] == '#')
+                        // tile from exposed earth; a row above too short to reach this column has
+                        // no earth there.
+                        if (y == 0 || (x < level.tiles[y - 1].Length && level.tiles[y - 1][x] == '#'))
                             return new Vector2(8, 3);
                         return new Vector2(9, 3);
                     }

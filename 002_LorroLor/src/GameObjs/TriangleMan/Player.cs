@@ -259,7 +259,8 @@ namespace LorroLor.GameObjs.TriangleMan
         {
             if (dead)
             {
-                if (!playedDeath)
+                // Only the primary player plays the death sound and vibration.
+                if (!playedDeath && imPrimaryPlayer)
                 {
                     playedDeath = true;
                     Globals.audio.PlaySound("death");

@@ -204,15 +204,18 @@ namespace LorroLor.Screens.Bop
                     if (secondPlayerActive)
                     {
                         // When player one backs out, player two's controller and choices move into
-                        // slot 0 so that slot 0 is always occupied.
+                        // slot 0 so that slot 0 is always occupied. The player moved into slot 0
+                        // confirms again, and slot 1 is left unconfirmed for the next to join.
                         if (i == 0)
                         {
                             Globals.controls.SetActivePlayer(0, Globals.controls.GetPlayerIndexForActivePlayer(1), true);
                             selection[0] = selection[1];
                             altColor[0] = altColor[1];
                             altColor[1] = false;
+                            chosen[0] = false;
                         }
                         selection[1] = -1;
+                        chosen[1] = false;
                         Globals.controls.UnsetActivePlayer(1);
                         secondPlayerActive = false;
                     }

@@ -46,6 +46,14 @@ namespace LorroLor.Screens.HighHopes
                     Globals.HH_playerIsPlaying[1] = true;
                 }
             }
+            // B with both slots already empty goes back to the High Hopes menu; it is checked
+            // before the slots are left, so leaving the last slot stays on this screen.
+            if (Globals.controls.IsButtonJustPressed(Buttons.B) && 
+                !Globals.controls.IsActivePlayerSet(0) &&
+                !Globals.controls.IsActivePlayerSet(1))
+            {
+                Globals.screens.TransitionScreen(ScreenType.HIGH_HOPES_Menu, TransitionType.Fade, Color.Black);
+            }
             // B on an active slot's pad leaves that slot.
             if (Globals.controls.IsButtonJustPressed(0,Buttons.B))
             {
@@ -60,13 +68,6 @@ namespace LorroLor.Screens.HighHopes
                     Globals.HH_playerIsPlaying[1] = false;
             }
                 
-            // B with both slots empty goes back to the High Hopes menu.
-            if (Globals.controls.IsButtonJustPressed(Buttons.B) && 
-                !Globals.controls.IsActivePlayerSet(0) &&
-                !Globals.controls.IsActivePlayerSet(1))
-            {
-                Globals.screens.TransitionScreen(ScreenType.HIGH_HOPES_Menu, TransitionType.Fade, Color.Black);
-            }
             if (Globals.controls.IsButtonJustPressed(Buttons.Back))
             {
                 Globals.screens.TransitionScreen(ScreenType.HIGH_HOPES_Menu, TransitionType.Fade, Color.Black);

@@ -404,13 +404,15 @@ drawGameStartsTimer = false;
 }
 }
 
-// B first clears a pick; a second B with no pick leaves the screen. Not joined players can leave
-// too, since this check sits outside the InGame branch.
+// B first clears a pick, which also stops the countdown; a second B with no pick leaves the
+// screen. Not joined players can leave too, since this check sits outside the InGame branch.
 if (Globals.controls.IsButtonJustPressed(players[i].Index, Buttons.B))
 {
 if (players[i].SelectedDinosaur != 0)
 {
 players[i].SelectedDinosaur = 0;
+gameStartsTimer = gameStartsTimerInitial;
+drawGameStartsTimer = false;
 }
 else
 {

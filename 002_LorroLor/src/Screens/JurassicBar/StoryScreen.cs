@@ -59,6 +59,7 @@ namespace LorroLor.Screens.JurassicBar
             shift = 0;
             currentDisplay = storyText1;
             radians = 0;
+            changescreen = false;
             base.OnSwitchIn();
         }
 
@@ -149,8 +150,8 @@ namespace LorroLor.Screens.JurassicBar
             dinoRugLocation.X = 400 - shift;
 
             // changescreen stops the automatic change from firing again each frame after 20
-            // seconds.
-            if (activeTime > 20 && !changescreen)
+            // seconds of this visit.
+            if (activeTimeSinceSwitch > 20 && !changescreen)
             {
                 Change();
             }

@@ -108,9 +108,9 @@ namespace LorroLor.Screens.TriangleMan
 
             catch (Exception)
             {
-                // If the map load throws, level keeps its previous value and the loop below still
-                // runs over it, unless level was never set.
+                // If the map load throws, the title is shown and no objects are built.
                 Globals.screens.ChangeScreen(ScreenType.TRIANGLE_MAN_PressStart);
+                return;
             }
 
             foreach (ObjectInfo info in level.objects)

@@ -39,7 +39,8 @@ namespace LorroLor.GameObjs.CaveIn.GameObjects
 		void Initialize()
 		{
 			animations.LoadNewSpriteSheet(spikesTex, 1, 2);
-			animations.SetDrawFrames(0, 0);
+			// Spikes that start raised show the raised frame.
+			animations.SetDrawFrames(triggered ? 1 : 0, triggered ? 1 : 0);
 		}
 
 		public override void Update(Vector2 camera, float speed, List<GameObject> objectList)

@@ -341,7 +341,8 @@ namespace LorroLor.GameObjs.JurassicBar.Cavemen
           {
               isOnScreen = true;
           }
-          if (state == CavemanState.dead || height > 0)
+          // A hurt caveman is moved once a frame, in its own case below.
+          if (state == CavemanState.dead || (height > 0 && state != CavemanState.hurt))
           {
               CalculateBouncePhysics();
           }

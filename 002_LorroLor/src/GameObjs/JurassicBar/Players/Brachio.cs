@@ -154,7 +154,8 @@ namespace LorroLor.GameObjs.JurassicBar.Players
                         animations.frame -= 8 * Globals.time.elapsed;
 
                         // The end of the backward pass returns the fighter to idle. The hit list
-                        // is cleared here, so the next swing can hit the same cavemen again.
+                        // is cleared here, so the next swing can hit the same cavemen again, and
+                        // the ended swing deals no more damage this frame.
                         if (animations.wrapped)
                         {
                             animationReversed = false;
@@ -163,6 +164,7 @@ namespace LorroLor.GameObjs.JurassicBar.Players
                             animations.frame = 0f;
                             alreadyHitCaveman = new List<Caveman>();
                             state = PlayerState.idle;
+                            return;
                         }
                     }
 

@@ -175,7 +175,8 @@ namespace LorroLor.GameObjs.JurassicBar.Players
                             rotation += 0.01f;
                         }
                         // The reverse wrap ends the attack: pose, lunge and hit list are all
-                        // reset, letting the same cavemen be hit by the next attack.
+                        // reset, letting the same cavemen be hit by the next attack, and the
+                        // ended attack deals no more damage this frame.
                         if (animations.wrapped)
                         {
                             animationReversed = false;
@@ -187,6 +188,7 @@ namespace LorroLor.GameObjs.JurassicBar.Players
                             height = 0;
                             rotation = 0;
                             alreadyHitCaveman = new List<Caveman>();
+                            return;
                         }
                     }
                 }
@@ -335,6 +337,7 @@ namespace LorroLor.GameObjs.JurassicBar.Players
                         origin.Y = animations.frameSize.Y / 2.0f;
                         state = PlayerState.idle;
                         alreadyHitCaveman = new List<Caveman>();
+                        return;
                     }
 
                     //Attack and apply forces to hit caveman
@@ -344,18 +347,21 @@ namespace LorroLor.GameObjs.JurassicBar.Players
                         (int)collisionDimensions.Y);
 
                     List<Caveman> cavemenInBoxC = level.GetCavemenInBox(hitLocation);
-                    // This landing hitbox has no already-hit check, so a caveman inside it takes
-                    // damage every frame.
+                    // Like the other hit boxes, the landing hurts each caveman once per attack.
                     foreach (Caveman caveman in cavemenInBoxC)
                     {
-                        bool died = caveman.Hurt(damage);
-                        if (died)
+                        if (!alreadyHitCaveman.Contains(caveman))
                         {
-                            revengeCount++;
-                            score += (DifficultyScreen.Difficulty + 1) * 5;
-                            if (DifficultyScreen.Difficulty == 3)
+                            alreadyHitCaveman.Add(caveman);
+                            bool died = caveman.Hurt(damage);
+                            if (died)
                             {
-                                score += 20;
+                                revengeCount++;
+                                score += (DifficultyScreen.Difficulty + 1) * 5;
+                                if (DifficultyScreen.Difficulty == 3)
+                                {
+                                    score += 20;
+                                }
                             }
                         }
                     }

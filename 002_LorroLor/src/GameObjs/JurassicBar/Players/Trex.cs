@@ -255,20 +255,20 @@ namespace LorroLor.GameObjs.JurassicBar.Players
                         {
                             // Each caveman that is closer to the centre of the bite box than the
                             // current pick replaces it, so food ends as the nearest one in the
-                            // box.
+                            // box. Only the one eaten scores.
                             foreach (var caveman in foodList)
                                 if (food == null || Vector2.Distance(caveman.position, new Vector2(hitLocation.Center.X, hitLocation.Center.Y)) < Vector2.Distance(food.position, new Vector2(hitLocation.Center.X, hitLocation.Center.Y)))
                                 {
                                     food = caveman;
-                                    score += (DifficultyScreen.Difficulty + 1) * 5;
-                                    if(DifficultyScreen.Difficulty == 3)
-                                        score += 20;
                                 }
 
                             if (food != null)
                             {
                                 food.eaten = true;
                                 revengeCount++;
+                                score += (DifficultyScreen.Difficulty + 1) * 5;
+                                if(DifficultyScreen.Difficulty == 3)
+                                    score += 20;
                                 food.Destroy();
                                 // Eating sets health to this fixed value rather than adding to it.
                                 Health = 0.075f;
