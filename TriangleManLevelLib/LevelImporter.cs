@@ -13,8 +13,7 @@ namespace TriangleManLevelLib
         /// </summary>
         public override LevelSource Import(string filename, ContentImporterContext context)
         {
-            string rawText = File.ReadAllText(filename);
-            return new LevelSource(rawText);
+            return new LevelSource(File.ReadAllText(filename));
         }
     }
 }

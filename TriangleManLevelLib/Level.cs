@@ -50,11 +50,10 @@ namespace TriangleManLevelLib
             // Assumes at least 11 tile rows; a shorter file throws when indexing tiles.
             for (int y = 0; y < 11; ++y)
             {
-                int x = 0;
                 string line = tiles[y];
-                for (int i = 0; i < line.Length; ++i)
+                for (int x = 0; x < line.Length; ++x)
                 {
-                    char tile = line[i];
+                    char tile = line[x];
                     
                     switch (tile)
                     {
@@ -84,8 +83,6 @@ namespace TriangleManLevelLib
                             objects.Add(new ObjectInfo(tile, new Vector2(x, y)));
                             break;
                     }
-
-                    ++x;
                 }
             }
         }
