@@ -1,6 +1,15 @@
-using System; using System.Collections.Generic; using System.Linq; using System.Text; using Microsoft.Xna.Framework; using Microsoft.Xna.Framework.Input; using Microsoft.Xna.Framework.Content; using Microsoft.Xna.Framework.GamerServices; using Microsoft.Xna.Framework.Graphics;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
 
-namespace LorroLor.GameObjs.CaveIn.GameObjects {
+namespace LorroLor.GameObjs.CaveIn.GameObjects
+{
     /// <summary>
     /// Base for cave objects; the AnimationManager draws and animates the object using its fields.
     /// </summary>

@@ -1,6 +1,13 @@
-using System; using System.Collections.Generic; using System.Linq; using System.Text; using Microsoft.Xna.Framework; using Microsoft.Xna.Framework.Content; using Microsoft.Xna.Framework.Graphics;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
 
-namespace LorroLor.GameObjs.CaveIn.GameObjects {
+namespace LorroLor.GameObjs.CaveIn.GameObjects
+{
     public class SpearTrap : GameObject
     {
         private Texture2D spearTrapTex;
