@@ -43,14 +43,14 @@ namespace LorroLor
             return false;
         }
 
-        public static void WriteText(string p, int p_2, int p_3)
+        public static void WriteText(string text, int x, int y)
         {
-            DrawText(p, new Vector2(p_2, p_3), Color.White);
+            DrawText(text, new Vector2(x, y), Color.White);
         }
 
-        public static void WriteText(string p, Vector2 vector2)
+        public static void WriteText(string text, Vector2 position)
         {
-            DrawText(p, vector2, Color.White);
+            DrawText(text, position, Color.White);
         }
     }
 }

@@ -148,7 +148,7 @@ namespace LorroLor.Managers
             gmItems[setName].AddRange(items);
         }
 
-        public void RTMM()
+        public void ReturnToMainMenu()
         {
             Globals.screens.TransitionScreen(ScreenType.Menu, TransitionType.Fade, Color.Black);
         }
@@ -471,7 +471,7 @@ namespace LorroLor.Managers
 
             // Clear all mappings first
  
-            controlsDefinitions = controlsDefinitions.Select((GamepadEmulationControlsDefinition def, int result) => { return new GamepadEmulationControlsDefinition(); }).ToArray();
+            controlsDefinitions = controlsDefinitions.Select((GamepadEmulationControlsDefinition def, int index) => { return new GamepadEmulationControlsDefinition(); }).ToArray();
 
             switch (mode)
             {

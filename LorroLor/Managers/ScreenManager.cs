@@ -307,14 +307,14 @@ namespace LorroLor.Managers
 
             // These are fixed 1280x720 coordinates, not the real viewport size.
             Vector2 screenCenter = new Vector2(1280, 720) / 2;
-            float img = 1180 / ((float)unprocessedScene.Width);
-            float img2 = 620 / ((float)unprocessedScene.Height);
+            float scaleX = 1180 / ((float)unprocessedScene.Width);
+            float scaleY = 620 / ((float)unprocessedScene.Height);
             // Fits the scene inside a 1180x620 area, keeping its aspect ratio; a 1280x720 scene
             // scales by min(0.922, 0.861) = 0.861.
-            float img_fin = Math.Min(img, img2);
+            float scale = Math.Min(scaleX, scaleY);
 
             // The origin is the scene's centre, so the scaled image stays centred at screenCenter.
-            Globals.spriteBatch.Draw(unprocessedScene, screenCenter, null, Color.White, 0, new Vector2(unprocessedScene.Width / 2, unprocessedScene.Height / 2), img_fin, SpriteEffects.None, 0);
+            Globals.spriteBatch.Draw(unprocessedScene, screenCenter, null, Color.White, 0, new Vector2(unprocessedScene.Width / 2, unprocessedScene.Height / 2), scale, SpriteEffects.None, 0);
 
             Globals.spriteBatch.End();
         }
@@ -564,9 +564,9 @@ namespace LorroLor.Managers
             fadeSpeed = speed;
         }
 
-        internal void CallGMFunc(string p)
+        internal void CallGMFunc(string itemName)
         {
-            screens[currentScreen].HandlePauseMenuItem(p);
+            screens[currentScreen].HandlePauseMenuItem(itemName);
         }
         #endregion
     }

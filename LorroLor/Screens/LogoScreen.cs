@@ -7,7 +7,7 @@ namespace LorroLor.Screens
     public class LogoScreen : Screen
     {
         Texture2D logo;
-        bool t;
+        bool transitionStarted;
         /// <summary>
         /// 150 updates, counted once per Update call rather than by elapsed time.
         /// </summary>
@@ -25,12 +25,12 @@ namespace LorroLor.Screens
                 Globals.controls.IsButtonDown(Buttons.B) ||
                 Globals.controls.IsButtonDown(Buttons.Start))
 {
-                // The t flag makes the transition fire only once, even while a button stays held
-                // or the timer stays negative.
-                if (!t)
+                // The flag makes the transition fire only once, even while a button stays held or
+                // the timer stays negative.
+                if (!transitionStarted)
                 {
                     Globals.screens.TransitionScreen(ScreenType.Menu, TransitionType.Fade, Color.White);
-                    t = true;
+                    transitionStarted = true;
                 }
             }
         }

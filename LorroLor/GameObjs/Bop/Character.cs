@@ -14,7 +14,7 @@ namespace LorroLor.GameObjs.Bop
 		protected const int worldBottom = 165;
 		protected Color tint = Color.White;
 		
-		protected int p;
+		protected int activePlayer;
 		public bool isAI;
 		
 		protected Vector2 position;
@@ -66,7 +66,7 @@ namespace LorroLor.GameObjs.Bop
 			{
 				isAI = true;
 			}
-			p = index;
+			activePlayer = index;
 			if (index == 0)
 			{
 				position = new Vector2(30, 165);
@@ -135,7 +135,7 @@ namespace LorroLor.GameObjs.Bop
 					(other as GameObjs.Bop.Fabrica).disappearTimer = 404;   // yes both
 				other.bops--;
 				if (!other.isAI)
-					Globals.controls.SetTimedVibrate(other.p, 0, 1, .1f);
+					Globals.controls.SetTimedVibrate(other.activePlayer, 0, 1, .1f);
 
 				Globals.audio.PlaySound("bop");
 			}
@@ -170,8 +170,8 @@ namespace LorroLor.GameObjs.Bop
 
 		private void UpdateHuman()
 		{
-			Move(Globals.controls.GetLeftThumbstickValue(p).X);
-			if (Globals.controls.IsButtonJustPressed(p, Microsoft.Xna.Framework.Input.Buttons.A))
+			Move(Globals.controls.GetLeftThumbstickValue(activePlayer).X);
+			if (Globals.controls.IsButtonJustPressed(activePlayer, Microsoft.Xna.Framework.Input.Buttons.A))
 			{
 				Jump();
 			}

@@ -99,9 +99,9 @@ namespace LorroLor.GameObjs.Bop
 
         public void Draw()
         {
-            Vector2 v2 = position - new Vector2(boltWidth / 2);
+            Vector2 drawPosition = position - new Vector2(boltWidth / 2);
             Rectangle src = new Rectangle(32 * (int)frame, 0, 32, 32);
-            Globals.spriteBatch.Draw(spritesheet, v2, src, Color.White,
+            Globals.spriteBatch.Draw(spritesheet, drawPosition, src, Color.White,
                 rotation, origin, boltSize, SpriteEffects.None, 0);
         }
     }

@@ -48,8 +48,8 @@ namespace LorroLor.GameObjs.Bop
         {
             // A single B press sets both intents; whichever branch runs, ground or air, decides
             // what it does.
-            wannaSwift = wannaDisappear = Globals.controls.IsButtonJustPressed(p, Buttons.B);
-            castConfusion = Globals.controls.IsButtonJustPressed(p, Buttons.X);
+            wannaSwift = wannaDisappear = Globals.controls.IsButtonJustPressed(activePlayer, Buttons.B);
+            castConfusion = Globals.controls.IsButtonJustPressed(activePlayer, Buttons.X);
         }
 
         protected override void UpdateChar(Character other)

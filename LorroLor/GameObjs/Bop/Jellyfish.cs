@@ -33,8 +33,8 @@ namespace LorroLor.GameObjs.Bop
 
         protected override void UpdateCharHuman()
         {
-            flat = Globals.controls.IsButtonDown(p, Buttons.X);
-            wannaSlip = Globals.controls.IsButtonJustPressed(p, Buttons.B);
+            flat = Globals.controls.IsButtonDown(activePlayer, Buttons.X);
+            wannaSlip = Globals.controls.IsButtonJustPressed(activePlayer, Buttons.B);
         }
 
         protected override void UpdateCharAI(Character other)

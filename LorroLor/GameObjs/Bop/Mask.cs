@@ -43,9 +43,9 @@ namespace LorroLor.GameObjs.Bop
 		#region updating
 		protected override void UpdateCharHuman()
 		{
-			wannaTeleport = Globals.controls.IsButtonJustPressed(p, Microsoft.Xna.Framework.Input.Buttons.X);
+			wannaTeleport = Globals.controls.IsButtonJustPressed(activePlayer, Microsoft.Xna.Framework.Input.Buttons.X);
 			// B drives both clone (on ground) and stomp (in air).
-			wannaClone = wannastomp = Globals.controls.IsButtonJustPressed(p, Microsoft.Xna.Framework.Input.Buttons.B);
+			wannaClone = wannastomp = Globals.controls.IsButtonJustPressed(activePlayer, Microsoft.Xna.Framework.Input.Buttons.B);
 
 			base.UpdateCharHuman();
 		}

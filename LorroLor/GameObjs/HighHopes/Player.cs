@@ -134,12 +134,12 @@ namespace LorroLor.GameObjs.HighHopes
             // turns it to Stopped.
             if (state == PlayerState.Dead && !CompletelyDead)
             {
-                Vector2 base1 = respawnPoint - position;
-                if (base1.Length() > 2400.0f * Globals.time.elapsed)
+                Vector2 toRespawn = respawnPoint - position;
+                if (toRespawn.Length() > 2400.0f * Globals.time.elapsed)
                 {
-                    base1.Normalize();
-                    base1 *= 2400.0f * Globals.time.elapsed;
-                    position += base1;
+                    toRespawn.Normalize();
+                    toRespawn *= 2400.0f * Globals.time.elapsed;
+                    position += toRespawn;
                     return;
                 }
                 else

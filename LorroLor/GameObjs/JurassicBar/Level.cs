@@ -157,10 +157,10 @@ namespace LorroLor.GameObjs.JurassicBar
             //Spawn the cavemen
             for (int i = 0; i < enemyCount; i++)
             {
-                bool inFirst = false;
+                bool fromLeft = false;
                 // Half of cavemen enter from the left edge and half from the right.
                 if (random.Next(100) < 50)
-                    inFirst = true;
+                    fromLeft = true;
 
                 CavemanType cavemenType;
                 // Next(99) gives 0 to 98, so roughly 43% melee, 23% ranged and 34% spear.
@@ -190,7 +190,7 @@ namespace LorroLor.GameObjs.JurassicBar
                     for (int j = 0; j < 100 && (yPos == 0 || Math.Abs(yPos - prev) < 30); j++)
                     {
                         yPos = random.Next(365, (int)(Globals.SCREEN_HEIGHT - 25) - 70);
-                        if (!inFirst)
+                        if (!fromLeft)
                         {
                             // Right-side spawns start between 1320 and 1419, just off a 1280-wide
                             // screen.
@@ -204,7 +204,7 @@ namespace LorroLor.GameObjs.JurassicBar
                     //Failsafe in case no position was chosen
                     if (yPos == 0)
                         yPos = random.Next(365, (int)(Globals.SCREEN_HEIGHT - 25) - 70);
-                    if (!inFirst)
+                    if (!fromLeft)
                     {
                         this.cavemen.Add(new Caveman(new Vector2(xPos, yPos), FacingDirection.Left, this, cavemenType));
                     }

@@ -102,7 +102,7 @@ namespace LorroLor.GameObjs.JurassicBar
       particles = particles.Where(p => p.alive).ToList();
     }
     
-    private float Rval(float min, float max)
+    private float RandomValue(float min, float max)
     {
       return (float) Globals.random.NextDouble() * (max - min) + min;
     }
@@ -122,13 +122,13 @@ namespace LorroLor.GameObjs.JurassicBar
       lastParticleTime = Globals.time.time;
       
       Particle p = new Particle();
-      p.speed = Rval(properties.minSpeed, properties.maxSpeed);
-      p.angle = Rval(properties.minAngle, properties.maxAngle);
+      p.speed = RandomValue(properties.minSpeed, properties.maxSpeed);
+      p.angle = RandomValue(properties.minAngle, properties.maxAngle);
       p.position = position;
       p.alpha = 1f;
       p.tint = Color.White;
-      p.scale = Rval(properties.minScale, properties.maxScale);
-      p.turn = Rval(properties.minTurn, properties.maxTurn);
+      p.scale = RandomValue(properties.minScale, properties.maxScale);
+      p.turn = RandomValue(properties.minTurn, properties.maxTurn);
       
       p.alive = true;
       

@@ -331,7 +331,7 @@ namespace LorroLor.GameObjs.JurassicBar
 
             // A short pulse plays only while the player is alive. A longer one plays on death.
             if (health > 0)
-                Globals.controls.SetTimedVibrate(index, 0f, 1f, thumbstickThreshold);
+                Globals.controls.SetTimedVibrate(index, 0f, 1f, 0.1f);
             health -= painMultiplier * damage;
             if (health <= 0)
             {

@@ -34,16 +34,16 @@ namespace PelleNex.Live
                 this.gamers[i] = new Gamer(i);
 
             //Get any signed in players and store there information
-            SignedInGamerCollection sigiCol = Microsoft.Xna.Framework.GamerServices.Gamer.SignedInGamers;
+            SignedInGamerCollection signedInGamers = Microsoft.Xna.Framework.GamerServices.Gamer.SignedInGamers;
             // Players already signed in at startup raise no SignedIn event, so they are read from
             // the collection here.
-            for (int i = 0; i < sigiCol.Count; i++)
+            for (int i = 0; i < signedInGamers.Count; i++)
             {
-                PlayerIndex index = sigiCol[i].PlayerIndex;
+                PlayerIndex index = signedInGamers[i].PlayerIndex;
                 // PlayerIndex One to Four cast to 0 to 3, matching the slots.
                 int setIndex = (int)index;
 
-                this.gamers[setIndex].SignedIn(sigiCol[i]);
+                this.gamers[setIndex].SignedIn(signedInGamers[i]);
             }
 
             // These are static events; the handlers stay subscribed for as long as the process

@@ -164,7 +164,7 @@ namespace LorroLor.Screens.CaveIn
             else 
             {
                 // Check if all players are dead.
-                short deadCount = 0;
+                short aliveCount = 0;
                 // lengthFromEdge becomes the furthest lead of any player, dead or alive, over the
                 // screen's left edge, and drives the speed multiplier below.
                 lengthFromEdge = 0;
@@ -177,12 +177,11 @@ namespace LorroLor.Screens.CaveIn
                         {
                             lengthFromEdge = positionDelta;
                         }
-                        // Despite its name, deadCount counts living players; zero means every
-                        // player is Dead or Crushed.
+                        // Zero living players means every player is Dead or Crushed.
                         if ((item as Player).GetState != PlayerState.Dead &&
                             (item as Player).GetState != PlayerState.Crushed)
                         {
-                            deadCount++;
+                            aliveCount++;
                         }
                         else
                         {
@@ -193,7 +192,7 @@ namespace LorroLor.Screens.CaveIn
                     }
                 }
 
-                if (deadCount == 0)
+                if (aliveCount == 0)
                 {
                     if (allDeadTimer > 0f)
                     {
@@ -364,9 +363,9 @@ namespace LorroLor.Screens.CaveIn
                     }
                     else
                     {
-                        short output2 = menuDisplay.UpdateMenu();
+                        short output = menuDisplay.UpdateMenu();
 
-                        switch (output2)
+                        switch (output)
                         {
                             // Resume
                             case 1:

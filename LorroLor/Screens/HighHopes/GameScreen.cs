@@ -58,7 +58,7 @@ namespace LorroLor
             float scrollAmt, endGameTime;
             float scrollAmtTarget;
             int ogrePos;
-            SpriteEffects oef;
+            SpriteEffects ogreFacing;
             bool drawLightning;
             int giantLandSize;
             int boyState, speechState, ogreState;
@@ -437,15 +437,15 @@ namespace LorroLor
                 {
                     for (int i = 0; i < 2; i++)
                     {
-                        // opI is the other player: 0 gives 1 and 1 gives 0.
-                        int opI = (i + 1) % 2;
+                        // opponent is the other player's index: 0 gives 1 and 1 gives 0.
+                        int opponent = (i + 1) % 2;
 
                         // Players.Update takes a value even when the list is empty, so an inactive
                         // placeholder stands in for a missing thrown item or shoe.
                         ThrownItem lastThrownItem = thrownItems.Count == 0 ? (new ThrownItem { active = false }) : thrownItems.Last();
                         Shoe lastShoe = shoes.Count == 0 ? (new Shoe { active = false }) : shoes.Last();
 
-                        players[i].Update(platforms, players[opI], screenBottom, activeTimeSinceSwitch, lastThrownItem, lastShoe);
+                        players[i].Update(platforms, players[opponent], screenBottom, activeTimeSinceSwitch, lastThrownItem, lastShoe);
 
                         // A player more than 150px below the visible bottom counts as fallen and
                         // respawns up to 100px either side of the chosen platform.
@@ -470,12 +470,12 @@ namespace LorroLor
                             players[i].slapping = false;
                             // A slap lands only within 64px on both axes, and only if the slapper
                             // faces the opponent. Equal X counts as "left of".
-                            if (Math.Abs(players[i].Position.X - players[opI].Position.X) < 64 && Math.Abs(players[i].Position.Y - players[opI].Position.Y) < 64)
+                            if (Math.Abs(players[i].Position.X - players[opponent].Position.X) < 64 && Math.Abs(players[i].Position.Y - players[opponent].Position.Y) < 64)
                             {
-                                if ((players[opI].Position.X > players[i].Position.X && players[i].direction == FacingDirection.Right) ||
-                                    (players[opI].Position.X <= players[i].Position.X && players[i].direction == FacingDirection.Left))
+                                if ((players[opponent].Position.X > players[i].Position.X && players[i].direction == FacingDirection.Right) ||
+                                    (players[opponent].Position.X <= players[i].Position.X && players[i].direction == FacingDirection.Left))
                                 {
-                                    players[opI].GetSlapped(players[i].Position);
+                                    players[opponent].GetSlapped(players[i].Position);
                                     Globals.audio.PlaySound("faceSlap");
                                 }
                             }
@@ -486,7 +486,7 @@ namespace LorroLor
                             Shoe s;
                             s.sourcePlayerIndex = i;
                             s.position = players[i].Position + new Vector2(0, -40);
-                            s.direction = players[opI].Position - players[i].Position;
+                            s.direction = players[opponent].Position - players[i].Position;
                             s.active = true;
                             // If the players overlap exactly, normalising a zero vector would give
                             // NaN, so the zero direction is kept and the shoe stays in place.
@@ -594,10 +594,10 @@ namespace LorroLor
                     shoes[i] = s;
                 }
 
-                // oef is set in DrawGiantLand. The ogre throws only while facing right, and only
+                // ogreFacing is set in DrawGiantLand. The ogre throws only while facing right, and only
                 // after the intro. The first throw is immediate, because timeTillThrow starts at
                 // 0.
-                if (oef == SpriteEffects.FlipHorizontally && activeTimeSinceSwitch > 4 * speech.Count())
+                if (ogreFacing == SpriteEffects.FlipHorizontally && activeTimeSinceSwitch > 4 * speech.Count())
                 {
                     if (timeTillThrow <= 0)
                     {
@@ -916,16 +916,15 @@ namespace LorroLor
                 // starts. Facing follows the sign of the cosine, so it turns at each end of the
                 // sway.
                 this.ogrePos = 500 + (int)(Math.Sin(Globals.time.time * 1.4f) * 150 + 300 * endGameTime);
-                this.oef = SpriteEffects.FlipHorizontally;
+                this.ogreFacing = SpriteEffects.FlipHorizontally;
                 if (Math.Cos(Globals.time.time * 1.4f) < 0)
-                    this.oef = SpriteEffects.None;
+                    this.ogreFacing = SpriteEffects.None;
 
-                // fn trims the ogre's source top from 170 to 0 as giantLandSize grows from 144 to
-                // 768, revealing more of the sprite.
-                int fn = (int)(170 - 170 * ((float)(giantLandSize - 144) / (768 - 144)));
-                int fm = 0;
+                // ogreSourceTop trims the ogre's source top from 170 to 0 as giantLandSize grows
+                // from 144 to 768, revealing more of the sprite.
+                int ogreSourceTop = (int)(170 - 170 * ((float)(giantLandSize - 144) / (768 - 144)));
 
-                Globals.spriteBatch.Draw(ogre[0], new Rectangle(this.ogrePos, fm, 512, (int)(giantLandSize)), new Rectangle(monsterAmt * 512, fn, 512, (int)(giantLandSize)), Color.White, 0, Vector2.Zero, oef, 0);
+                Globals.spriteBatch.Draw(ogre[0], new Rectangle(this.ogrePos, 0, 512, (int)(giantLandSize)), new Rectangle(monsterAmt * 512, ogreSourceTop, 512, (int)(giantLandSize)), Color.White, 0, Vector2.Zero, ogreFacing, 0);
             }
 
             /// <summary>

@@ -62,10 +62,10 @@ namespace LorroLor.Screens.JurassicBar
 
         /// <summary>
         /// Static so SetInitialID can record a player before this screen is switched in; OnSwitchIn reads
-        /// it once and clears use.
+        /// it once and clears initialIDSet.
         /// </summary>
-        static int index;
-        static bool use;
+        static int initialID;
+        static bool initialIDSet;
 
         float gameStartsTimer;
         /// <summary>
@@ -168,15 +168,15 @@ namespace LorroLor.Screens.JurassicBar
 
             // After SetInitialID only that player stays joined; otherwise who has joined carries over and only
             // dinosaur picks are reset.
-            if (use)
+            if (initialIDSet)
             {
                 for (int i = 0; i < players.Length; i++)
                 {
                     players[i].InGame = false;
                     players[i].SelectedDinosaur = 0;
                 }
-                players[index].InGame = true;
-                use = false;
+                players[initialID].InGame = true;
+                initialIDSet = false;
             }
             else
             {
@@ -288,10 +288,10 @@ namespace LorroLor.Screens.JurassicBar
             Globals.screens.TransitionScreen(ScreenType.JURASSIC_BAR_Select, TransitionType.Fade, Color.Black);
         }
 
-        public static void SetInitialID(int _index)
+        public static void SetInitialID(int index)
         {
-            index = _index;
-            use = true;
+            initialID = index;
+            initialIDSet = true;
         }
 
         public override void Update()

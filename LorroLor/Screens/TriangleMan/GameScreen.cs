@@ -367,19 +367,19 @@ namespace LorroLor.Screens.TriangleMan
             if (levelDisplay < 2)
             {
                 // Centred on a 320-pixel-wide display.
-                int _x = (160 - (int)(Globals.pixelFont.MeasureString(level.name).X / 2));
-                int _y = 80;
+                int x = (160 - (int)(Globals.pixelFont.MeasureString(level.name).X / 2));
+                int y = 80;
                 // The eight offset black copies outline the white name. Alpha 2 - levelDisplay
                 // stays fully opaque for the first second, then fades out over the next.
-                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(_x, _y - 1), Color.Black * (2 - (float)levelDisplay));
-                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(_x, _y + 1), Color.Black * (2 - (float)levelDisplay));
-                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(_x - 1, _y - 1), Color.Black * (2 - (float)levelDisplay));
-                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(_x + 1, _y + 1), Color.Black * (2 - (float)levelDisplay));
-                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(_x - 1, _y + 1), Color.Black * (2 - (float)levelDisplay));
-                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(_x + 1, _y - 1), Color.Black * (2 - (float)levelDisplay));
-                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(_x - 1, _y), Color.Black * (2 - (float)levelDisplay));
-                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(_x + 1, _y), Color.Black * (2 - (float)levelDisplay));
-                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(_x, _y), Color.White * (2 - (float)levelDisplay));
+                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(x, y - 1), Color.Black * (2 - (float)levelDisplay));
+                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(x, y + 1), Color.Black * (2 - (float)levelDisplay));
+                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(x - 1, y - 1), Color.Black * (2 - (float)levelDisplay));
+                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(x + 1, y + 1), Color.Black * (2 - (float)levelDisplay));
+                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(x - 1, y + 1), Color.Black * (2 - (float)levelDisplay));
+                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(x + 1, y - 1), Color.Black * (2 - (float)levelDisplay));
+                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(x - 1, y), Color.Black * (2 - (float)levelDisplay));
+                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(x + 1, y), Color.Black * (2 - (float)levelDisplay));
+                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(x, y), Color.White * (2 - (float)levelDisplay));
             }
 
             // The skip item is added only once per level; NextLevel clears menuChanged and resets

@@ -299,7 +299,7 @@ namespace LorroLor.GameObjs.CaveIn.GameObjects
                     case ObjectType.Spear:
                         // A spear only hits if it is not already stuck in a player and is moving
                         // faster than 5 in the sum of its X and Y velocity.
-                        if ((item as Spear).col == false)
+                        if ((item as Spear).touchingPillar == false)
                         {
                             if ((item as Spear).stuckInPlayer == -1)
                             {

@@ -21,7 +21,7 @@ namespace LorroLor.GameObjs.CaveIn.GameObjects
     public class Spear : GameObject
     {
         private Texture2D spearTex;
-        public bool col = false;
+        public bool touchingPillar = false;
         public Vector2 stuckPos;
         public int stuckInPlayer = -1;
         public Spear(Vector2 pos, float vel)
@@ -54,7 +54,7 @@ namespace LorroLor.GameObjs.CaveIn.GameObjects
         public override void Update(Vector2 camera, float speed, List<GameObject> objectList)
         {
             // Reset every frame, so a spear that leaves a pillar's box would start moving again.
-            col = false;
+            touchingPillar = false;
             // The box is rebuilt each frame from the current position; subtracting origin.Y lifts
             // it to the drawn shaft, and its size is fixed at 28 by 16 regardless of rotation.
             collisionBox = new Rectangle((int)position.X, (int)(position.Y - origin.Y), 28, 16);
@@ -64,14 +64,14 @@ namespace LorroLor.GameObjs.CaveIn.GameObjects
                 {
                     if (collisionBox.Intersects(o.CollisionBox))
                     {
-                        col = true;
+                        touchingPillar = true;
                         velocity = Vector2.Zero;
                     }
                 }
             }
             // A spear stuck in a player (any index other than -1) or touching a pillar neither
             // falls nor moves.
-            if (!col && this.stuckInPlayer == -1)
+            if (!touchingPillar && this.stuckInPlayer == -1)
             {
                 velocity.Y += 0.2f * Globals.time.elapsed * 60; // Gravity
                 position += velocity * Globals.time.elapsed * 60; // Part of the procsess of moving the arrow

@@ -13,8 +13,8 @@ namespace LorroLor.GameObjs.CaveIn.GameObjects
         public bool wasUntriggered;
 		float timer = 5;
         Texture2D spikesTex;
-		Texture2D tex;
-		Texture2D t = Globals.content.Load<Texture2D>(@"../Images/Faders/pixel");
+		Texture2D pixel;
+		Texture2D faderPixel = Globals.content.Load<Texture2D>(@"../Images/Faders/pixel");
 
 		public Spikes(Vector2 pos)
 		{
@@ -31,7 +31,7 @@ namespace LorroLor.GameObjs.CaveIn.GameObjects
 		public override void LoadContent()
 		{
             spikesTex = Globals.content.Load<Texture2D>("gfx/Objects/Spikes");
-			tex = Globals.content.Load<Texture2D>("pixel");
+			pixel = Globals.content.Load<Texture2D>("pixel");
 
 			Initialize();
 		}
