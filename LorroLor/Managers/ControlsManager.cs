@@ -572,7 +572,7 @@ namespace LorroLor.Managers
 
             // Movement since the last read, in window pixels, e.g. X going from 100 to 112 gives
             // dx 12.
-            mousedxy = new Vector2((float)(mouseState.X - oldMouseState.X), (float)(mouseState.Y - oldMouseState.Y));
+            mousedxy = new Vector2(mouseState.X - oldMouseState.X, mouseState.Y - oldMouseState.Y);
         }
 
         /// <summary>
@@ -581,7 +581,7 @@ namespace LorroLor.Managers
         /// </summary>
         private void UpdateButtonLists()
         {
-            for (PlayerIndex i = PlayerIndex.One; (int)i <= (int)PlayerIndex.Four; i++)
+            for (PlayerIndex i = PlayerIndex.One; i <= PlayerIndex.Four; i++)
             {
                 VirtualGamePadState state = gamePadStates[(int)i];
                 VirtualGamePadState oldState = oldGamePadStates[(int)i];
@@ -627,7 +627,7 @@ namespace LorroLor.Managers
         /// </summary>
         private void UpdateGamePadStates()
         {
-            for (PlayerIndex i = PlayerIndex.One; (int)i <= (int)PlayerIndex.Four; i++)
+            for (PlayerIndex i = PlayerIndex.One; i <= PlayerIndex.Four; i++)
             {
                 oldGamePadStates[(int)i] = gamePadStates[(int)i];
                 // Ignored pads are still updated, with the inputActive flag passed in.
@@ -791,8 +791,7 @@ namespace LorroLor.Managers
         public void SetTimedVibrate(PlayerIndex playerIndex, float LFO, float HFO, float time)
         {
             GamePad.SetVibration(playerIndex, LFO, HFO);
-            TimedEventHandler del = new TimedEventHandler(StopRumble);
-            Globals.time.SetTimer(time, del, playerIndex);
+            Globals.time.SetTimer(time, StopRumble, playerIndex);
         }
         /// <summary>
         /// Drains the press history: a second call in the same frame returns an empty list.

@@ -110,11 +110,11 @@ namespace LorroLor.Screens
                 if (speed)
                 {
                     // Holding A scrolls ten times faster, one text row per second normally.
-                    scroll += (float)Globals.time.elapsed * 10;
+                    scroll += Globals.time.elapsed * 10;
                 }
                 else
                 {
-                    scroll += (float)Globals.time.elapsed;
+                    scroll += Globals.time.elapsed;
                 }
             }
 

@@ -11,7 +11,7 @@ namespace LorroLor.Screens
         /// <summary>
         /// 150 updates, counted once per Update call rather than by elapsed time.
         /// </summary>
-        int timer = 150 * 1;
+        int timer = 150;
         public override void LoadContent()
         {
             logo = Globals.content.Load<Texture2D>("Images/Logo");

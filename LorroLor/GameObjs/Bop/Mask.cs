@@ -217,9 +217,9 @@ namespace LorroLor.GameObjs.Bop
 			if (cloneTimer > 0)
 			{
 				// Clone alpha fades with cloneTimer: 2 s gives 200, dropping to 0.
-				Color cloneTint = Color.FromNonPremultiplied((int)tint.R, (int)tint.G, (int)tint.B, (int)(100 * cloneTimer));
+				Color cloneTint = Color.FromNonPremultiplied(tint.R, tint.G, tint.B, (int)(100 * cloneTimer));
 				SpriteEffects fx = SpriteEffects.None;
-				Rectangle src = new Rectangle((int)(32 * (int)frame), 56 * animation, 32, 56);
+				Rectangle src = new Rectangle(32 * (int)frame, 56 * animation, 32, 56);
 
 				if (!facingRight)
 					fx = SpriteEffects.FlipHorizontally;
@@ -230,7 +230,7 @@ namespace LorroLor.GameObjs.Bop
 			else if (teleportTimer > 0)
 			{
 				// Afterimage at the old spot fades quadratically: 2 s gives 100, 1 s gives 25.
-				Color cloneTint = Color.FromNonPremultiplied((int)tint.R, (int)tint.G, (int)tint.B, (int)(teleportTimer/4 * teleportTimer * 100));
+				Color cloneTint = Color.FromNonPremultiplied(tint.R, tint.G, tint.B, (int)(teleportTimer/4 * teleportTimer * 100));
 				SpriteEffects fx = SpriteEffects.None;
 				if (!cloneFacingRight)
 					fx = SpriteEffects.FlipHorizontally;

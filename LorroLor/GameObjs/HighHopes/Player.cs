@@ -493,11 +493,11 @@ namespace LorroLor.GameObjs.HighHopes
 
             // Origin (64,126) places the sprite's feet on position; the Y offset scrolls with the
             // camera.
-            Globals.spriteBatch.Draw(current, position - camOffset * Vector2.UnitY, new Microsoft.Xna.Framework.Rectangle?(new Rectangle((int)frame * 128, 0, 128, current.Height)), Color.White, 0.0f, new Vector2(64.0f, 126.0f), 1.0f, direction == FacingDirection.Right ? SpriteEffects.None : SpriteEffects.FlipHorizontally, 0.0f);
+            Globals.spriteBatch.Draw(current, position - camOffset * Vector2.UnitY, new Rectangle((int)frame * 128, 0, 128, current.Height), Color.White, 0.0f, new Vector2(64.0f, 126.0f), 1.0f, direction == FacingDirection.Right ? SpriteEffects.None : SpriteEffects.FlipHorizontally, 0.0f);
 
             if (stunned)
             {
-                Globals.spriteBatch.Draw(dizzy, position - (camOffset + 130) * Vector2.UnitY, new Microsoft.Xna.Framework.Rectangle?(new Rectangle((int)((Globals.time.time * 6) % 3) * 128, 0, 128, 128)), Color.White, 0.0f, new Vector2(64.0f, 64.0f), 1.0f, SpriteEffects.None, 0.0f);
+                Globals.spriteBatch.Draw(dizzy, position - (camOffset + 130) * Vector2.UnitY, new Rectangle((int)((Globals.time.time * 6) % 3) * 128, 0, 128, 128), Color.White, 0.0f, new Vector2(64.0f, 64.0f), 1.0f, SpriteEffects.None, 0.0f);
             }
         }
 

@@ -223,9 +223,9 @@ namespace LorroLor.GameObjs.JurassicBar
       bbox.X = (int) (bbox.X + obj.origin.X);
       bbox.Y = (int) (bbox.Y + obj.origin.Y);
       // Shrinks the shadow to 70% of the box width and 30% of its height.
-      bbox.Inflate((int) (-(float)bbox.Width * 0.15f), (int) (-(float) bbox.Height * 0.35f));
+      bbox.Inflate((int) (-bbox.Width * 0.15f), (int) (-bbox.Height * 0.35f));
       bbox.Y = (int) (bbox.Y - frameHeight * 0.08f);
-      bbox.X = (int) (obj.position.X - obj.origin.X + 0.75f * (float) bbox.Width);
+      bbox.X = (int) (obj.position.X - obj.origin.X + 0.75f * bbox.Width);
       
       if (obj.direction == FacingDirection.Left)
       {

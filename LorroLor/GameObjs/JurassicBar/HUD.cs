@@ -45,9 +45,7 @@ namespace LorroLor.GameObjs.JurassicBar
         public HUD(Level level)
         {
             players = new PlayerInfo[4];
-            int index = 0;
-
-            for (index = 0; index < players.Length; index++)
+            for (int index = 0; index < players.Length; index++)
             {
                 players[index] = new PlayerInfo();
                 players[index].player = null;
@@ -145,11 +143,9 @@ namespace LorroLor.GameObjs.JurassicBar
             int intTime = (int)time;
             int seconds = intTime % 60;
 
-            String formattedTime = "";
-
             // Minutes are not capped or padded, so 125 seconds gives "2:05" and 3600 gives
             // "60:00".
-            formattedTime = ((int)(intTime / 60)).ToString() + ":";
+            String formattedTime = (intTime / 60).ToString() + ":";
 
             if (seconds < 10)
             {

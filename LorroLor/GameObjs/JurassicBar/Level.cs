@@ -189,21 +189,21 @@ namespace LorroLor.GameObjs.JurassicBar
                     // in this wave; the last try is kept even if it is too close.
                     for (int j = 0; j < 100 && (yPos == 0 || Math.Abs(yPos - prev) < 30); j++)
                     {
-                        yPos = random.Next(365, (int)(Globals.SCREEN_HEIGHT - 25) - 70);
+                        yPos = random.Next(365, Globals.SCREEN_HEIGHT - 25 - 70);
                         if (!fromLeft)
                         {
                             // Right-side spawns start between 1320 and 1419, just off a 1280-wide
                             // screen.
-                            xPos = (float)(1320 + random.Next(100));
+                            xPos = 1320 + random.Next(100);
                         }
                         else
                         {
-                            xPos = (float)(-40 - random.Next(100));
+                            xPos = -40 - random.Next(100);
                         }
                     }
                     //Failsafe in case no position was chosen
                     if (yPos == 0)
-                        yPos = random.Next(365, (int)(Globals.SCREEN_HEIGHT - 25) - 70);
+                        yPos = random.Next(365, Globals.SCREEN_HEIGHT - 25 - 70);
                     if (!fromLeft)
                     {
                         this.cavemen.Add(new Caveman(new Vector2(xPos, yPos), FacingDirection.Left, this, cavemenType));
@@ -259,9 +259,9 @@ namespace LorroLor.GameObjs.JurassicBar
             showGo = false;
         }
 
-        ///<summap>
-        /// Will update all eleents in the level
-        ///<summap>
+        /// <summary>
+        /// Will update all elements in the level
+        /// </summary>
         public void Update()
         {
             if (started)
@@ -434,9 +434,9 @@ namespace LorroLor.GameObjs.JurassicBar
             Globals.spriteBatch.DrawString(Globals.dinoFont, killCount.ToString(), groupScoreNumberLocation, Color.White);
         }
 
-        ///<summap>
+        /// <summary>
         /// Draw all items in the level
-        ///</summap>
+        /// </summary>
         public void Draw(Camera camera)
         {
             if (null == camera)

@@ -57,10 +57,8 @@ namespace LorroLor.GameObjs.TriangleMan
     //Required override methods
     public override Vector2 GetTile()
     {
-      Vector2 spriteLocation;
       // Open state uses the tile two columns right, column 8 instead of 6 on row 1.
-      spriteLocation = new Vector2(6 + (state ? 2 : 0), 1);
-      return spriteLocation;
+      return new Vector2(6 + (state ? 2 : 0), 1);
     }
     public override Vector2 GetSize()
     {

@@ -465,7 +465,7 @@ namespace LorroLor.Screens.CaveIn
                 CoinParticle cp = new CoinParticle();
                 cp.alpha = 1f;
                 // Coins burst upward and mostly left; gravity of 180 per second is applied below.
-                cp.inertia = new Vector2((float)Globals.random.Next(-200, 80), -(float)(Globals.random.Next(150, 200)));
+                cp.inertia = new Vector2(Globals.random.Next(-200, 80), -Globals.random.Next(150, 200));
                 // Phase is a random angle in radians; its cosine drives the coin's wobble in Draw.
                 cp.phase = (float)Globals.random.NextDouble() * 6.28318548f;
                 cp.size = (float)Globals.random.NextDouble() * 0.5f + 1f;

@@ -46,7 +46,7 @@ namespace LorroLor
             {
                 // World Y of the bottom screen edge. It starts at 9216 and rises to 768 when
                 // scrollAmt reaches 1.
-                get { return levelBottom - (float)scrollValue; }
+                get { return levelBottom - scrollValue; }
             }
 
             float timeTillHeartParticle;
@@ -656,7 +656,7 @@ namespace LorroLor
                 if(scrollAmt > 0.9f)
                 {
                     thrownItems.Clear();
-                    giantLandSize += (int)((float)(2000 * Globals.time.elapsed));
+                    giantLandSize += (int)(2000 * Globals.time.elapsed);
                     giantLandSize = (int)MathHelper.Clamp(giantLandSize, 0, 768);
 
                     endGameTime += Globals.time.elapsed;
@@ -721,7 +721,7 @@ namespace LorroLor
 
                 Globals.spriteBatch.Begin();
 
-                Globals.spriteBatch.Draw(background, new Vector2(0, -1 * 2304 + scrollValue / 3 + (float)Math.Sin(Globals.time.time * 1.25f) * 10), Color.White);
+                Globals.spriteBatch.Draw(background, new Vector2(0, -2304 + scrollValue / 3 + (float)Math.Sin(Globals.time.time * 1.25f) * 10), Color.White);
 
                 if (Globals.time.timeScale != 15)
                 {
@@ -755,7 +755,7 @@ namespace LorroLor
 
                 foreach (HeartParticle h in heartParticles)
                 {
-                    Globals.spriteBatch.Draw(heartParticle, h.position - (float)scrollValueInv * Vector2.UnitY, null, Color.White * h.alpha, (float)Math.Cos(h.phase) * .3f, new Vector2(8, 8), h.size, SpriteEffects.None, 0);
+                    Globals.spriteBatch.Draw(heartParticle, h.position - scrollValueInv * Vector2.UnitY, null, Color.White * h.alpha, (float)Math.Cos(h.phase) * .3f, new Vector2(8, 8), h.size, SpriteEffects.None, 0);
                 }
 
                 foreach (ThrownItem ti in thrownItems)
@@ -777,13 +777,13 @@ namespace LorroLor
 
                     if (!ti.inGiantLand)
                     {
-                        Globals.spriteBatch.Draw(throwables[ti.type], ti.position - Vector2.UnitY * (float)scrollValueInv, null, Color.White, ti.age * 14f, new Vector2(35, 78), 1f, SpriteEffects.None, 0);
+                        Globals.spriteBatch.Draw(throwables[ti.type], ti.position - Vector2.UnitY * scrollValueInv, null, Color.White, ti.age * 14f, new Vector2(35, 78), 1f, SpriteEffects.None, 0);
                     }
                 }
 
                 foreach (Shoe s in shoes)
                 {
-                    Globals.spriteBatch.Draw(highheel[s.sourcePlayerIndex], s.position - Vector2.UnitY * (float)scrollValueInv, null, Color.White, Globals.time.time * 12, new Vector2(16, 16), 1, SpriteEffects.None, 0);
+                    Globals.spriteBatch.Draw(highheel[s.sourcePlayerIndex], s.position - Vector2.UnitY * scrollValueInv, null, Color.White, Globals.time.time * 12, new Vector2(16, 16), 1, SpriteEffects.None, 0);
                 }
                 
                 Globals.spriteBatch.Draw(ogre[ogreState], ogrePosition + Vector2.UnitY * scrollValue, ogreSrcRect, Color.White, 0, Vector2.Zero, 1, ogreFlipped ? SpriteEffects.FlipHorizontally : SpriteEffects.None, 0);
@@ -798,7 +798,7 @@ namespace LorroLor
 
                 if (speechState < 4)
                 {
-                    Globals.spriteBatch.Draw(speech[speechState], speechPosition[speechState] + (float)Math.Sin(Globals.time.time * 4) * 2.5f * Vector2.UnitY + (float)scrollValue * Vector2.UnitY, Color.White);
+                    Globals.spriteBatch.Draw(speech[speechState], speechPosition[speechState] + (float)Math.Sin(Globals.time.time * 4) * 2.5f * Vector2.UnitY + scrollValue * Vector2.UnitY, Color.White);
                 }
 
                 if (lightningFrame < 20 && Globals.time.timeScale != 15)
@@ -823,7 +823,7 @@ namespace LorroLor
 
                 // The white cover over the strip fades out between 16 and 17 seconds after
                 // switching in.
-                Globals.spriteBatch.Draw(pixel, new Rectangle(0, 0, 1024, (int)(giantLandSize)), Color.White * MathHelper.Clamp(1 - (activeTimeSinceSwitch - 16), 0, 1));
+                Globals.spriteBatch.Draw(pixel, new Rectangle(0, 0, 1024, giantLandSize), Color.White * MathHelper.Clamp(1 - (activeTimeSinceSwitch - 16), 0, 1));
                 Globals.spriteBatch.Draw(separator, new Vector2(0, giantLandSize - 64), Color.White);
 
                 if (lose)
@@ -882,7 +882,7 @@ namespace LorroLor
             {
                 // The background source rectangle slides from y 320 at the initial 144 height
                 // toward 0 as the strip grows, so the image stays bottom-aligned.
-                Globals.spriteBatch.Draw(giantlandbg, new Rectangle(0, 0, 1024, (int)(giantLandSize)), new Rectangle(0, (int)(320 - 320 * ((Math.Min(giantLandSize, 768)) / 768.0f)), 1024, giantLandSize), Color.White);
+                Globals.spriteBatch.Draw(giantlandbg, new Rectangle(0, 0, 1024, giantLandSize), new Rectangle(0, (int)(320 - 320 * ((Math.Min(giantLandSize, 768)) / 768.0f)), 1024, giantLandSize), Color.White);
 
                 int spitRoastAmt = (int)(Globals.time.time * 1.6f) % 4;
 
@@ -893,7 +893,7 @@ namespace LorroLor
                     {
                         // The boy sits 70px down and slides lower as the strip opens, by two
                         // thirds of its growth.
-                        Globals.spriteBatch.Draw(boy, new Vector2(300, 70 + (float)((float)(giantLandSize - 144) / 1.5f)), null, Color.White, 0, Vector2.Zero, 1f, SpriteEffects.None, 0);
+                        Globals.spriteBatch.Draw(boy, new Vector2(300, 70 + (giantLandSize - 144) / 1.5f), null, Color.White, 0, Vector2.Zero, 1f, SpriteEffects.None, 0);
                         
                         if (endGameTime > 1)
                         { 
@@ -908,7 +908,7 @@ namespace LorroLor
                 }
                 else
                 {
-                    Globals.spriteBatch.Draw(spitroast, new Vector2(300, 70 + (float)((float)(giantLandSize - 144) / 1.5f)), new Rectangle(spitRoastAmt * 222, 0, 222, (int)(giantLandSize)), Color.White, 0, Vector2.Zero, 0.5f, SpriteEffects.None, 0);
+                    Globals.spriteBatch.Draw(spitroast, new Vector2(300, 70 + (giantLandSize - 144) / 1.5f), new Rectangle(spitRoastAmt * 222, 0, 222, giantLandSize), Color.White, 0, Vector2.Zero, 0.5f, SpriteEffects.None, 0);
                 }
 
                 int monsterAmt = (int)(Globals.time.time * 2) % 4;
@@ -924,7 +924,7 @@ namespace LorroLor
                 // from 144 to 768, revealing more of the sprite.
                 int ogreSourceTop = (int)(170 - 170 * ((float)(giantLandSize - 144) / (768 - 144)));
 
-                Globals.spriteBatch.Draw(ogre[0], new Rectangle(this.ogrePos, 0, 512, (int)(giantLandSize)), new Rectangle(monsterAmt * 512, ogreSourceTop, 512, (int)(giantLandSize)), Color.White, 0, Vector2.Zero, ogreFacing, 0);
+                Globals.spriteBatch.Draw(ogre[0], new Rectangle(this.ogrePos, 0, 512, giantLandSize), new Rectangle(monsterAmt * 512, ogreSourceTop, 512, giantLandSize), Color.White, 0, Vector2.Zero, ogreFacing, 0);
             }
 
             /// <summary>

@@ -195,7 +195,7 @@ namespace LorroLor.Screens.JurassicBar
         /// </summary>
         public void FlashPlayer(int index)
         {
-            players[index].FlashTime += (float)Globals.time.elapsed;
+            players[index].FlashTime += Globals.time.elapsed;
             if (players[index].FlashTime > threshold)
             {
                 if (players[index].Color == Color.White)
@@ -306,7 +306,7 @@ namespace LorroLor.Screens.JurassicBar
                     }
                     else
                     {
-                        gameStartsTimer -= (float)Globals.time.elapsed;
+                        gameStartsTimer -= Globals.time.elapsed;
                     }
                 }
 
@@ -322,7 +322,7 @@ namespace LorroLor.Screens.JurassicBar
 
                 for (int i = 0; i < players.Length; i++)
                 {
-                    players[i].InputTimer += (float)Globals.time.elapsed;
+                    players[i].InputTimer += Globals.time.elapsed;
                     if (players[i].InGame)
                     {
                         numberOfPlayers++;

@@ -192,7 +192,7 @@ namespace LorroLor.Screens.JurassicBar
             sourceRect.Height = (int)animations.frameSize.Y;
             SpriteEffects flip = SpriteEffects.None;
 
-            Globals.spriteBatch.Draw(animationTexture, screenPos, new Rectangle?(sourceRect), Color.White, 0f, Vector2.Zero, 1, flip, 1);
+            Globals.spriteBatch.Draw(animationTexture, screenPos, sourceRect, Color.White, 0f, Vector2.Zero, 1, flip, 1);
             
             if(stringVisible)
             {

@@ -371,15 +371,15 @@ namespace LorroLor.Screens.TriangleMan
                 int y = 80;
                 // The eight offset black copies outline the white name. Alpha 2 - levelDisplay
                 // stays fully opaque for the first second, then fades out over the next.
-                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(x, y - 1), Color.Black * (2 - (float)levelDisplay));
-                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(x, y + 1), Color.Black * (2 - (float)levelDisplay));
-                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(x - 1, y - 1), Color.Black * (2 - (float)levelDisplay));
-                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(x + 1, y + 1), Color.Black * (2 - (float)levelDisplay));
-                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(x - 1, y + 1), Color.Black * (2 - (float)levelDisplay));
-                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(x + 1, y - 1), Color.Black * (2 - (float)levelDisplay));
-                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(x - 1, y), Color.Black * (2 - (float)levelDisplay));
-                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(x + 1, y), Color.Black * (2 - (float)levelDisplay));
-                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(x, y), Color.White * (2 - (float)levelDisplay));
+                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(x, y - 1), Color.Black * (2 - levelDisplay));
+                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(x, y + 1), Color.Black * (2 - levelDisplay));
+                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(x - 1, y - 1), Color.Black * (2 - levelDisplay));
+                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(x + 1, y + 1), Color.Black * (2 - levelDisplay));
+                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(x - 1, y + 1), Color.Black * (2 - levelDisplay));
+                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(x + 1, y - 1), Color.Black * (2 - levelDisplay));
+                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(x - 1, y), Color.Black * (2 - levelDisplay));
+                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(x + 1, y), Color.Black * (2 - levelDisplay));
+                Globals.spriteBatch.DrawString(Globals.pixelFont, level.name, new Vector2(x, y), Color.White * (2 - levelDisplay));
             }
 
             // The skip item is added only once per level; NextLevel clears menuChanged and resets

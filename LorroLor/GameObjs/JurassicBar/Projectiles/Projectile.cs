@@ -66,8 +66,7 @@ namespace LorroLor.GameObjs.JurassicBar.Projectiles
             animations.row = 0;
 
             // A random one of the ten frames on the single row is picked for each throw.
-            int rand = Globals.random.Next(10);
-            animations.frame = rand;
+            animations.frame = Globals.random.Next(10);
         }
 
         #endregion Initialization
