@@ -69,12 +69,12 @@ namespace LorroLor.GameObjs.Bop
 			activePlayer = index;
 			if (index == 0)
 			{
-				position = new Vector2(30, 165);
+				position = new Vector2(30, worldBottom);
 				facingRight = true;
 			}
 			else
 			{
-				position = new Vector2(290, 165);
+				position = new Vector2(290, worldBottom);
 				facingRight = false;
 			}
 

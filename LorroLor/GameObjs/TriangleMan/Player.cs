@@ -85,8 +85,8 @@ namespace LorroLor.GameObjs.TriangleMan
             {
                 // Moving up, checks the row holding the head (Y+3) and snaps to just below it: row
                 // 2 puts Y at 2*16+16-3 = 45.
-                gridVer = (int)(pos.Y + collisionLeft) / collisionBottom;
-                gridHor = gridVer * collisionBottom + collisionBottom - collisionLeft;// moving up
+                gridVer = (int)(pos.Y + collisionTop) / collisionBottom;
+                gridHor = gridVer * collisionBottom + collisionBottom - collisionTop;// moving up
             }
             else
             {
@@ -148,7 +148,7 @@ namespace LorroLor.GameObjs.TriangleMan
                 return pos;
             }
             // Row range covered by the hitbox from Y+3 to Y+15; maxY is exclusive.
-            int minY = (int)(pos.Y + collisionLeft) / collisionBottom;
+            int minY = (int)(pos.Y + collisionTop) / collisionBottom;
             int maxY = 1 + (int)(pos.Y + collisionBottom - 1) / collisionBottom;
             int gridHor = (int)(pos.X + collisionLeft) / collisionBottom;
             int gridVer = 0;

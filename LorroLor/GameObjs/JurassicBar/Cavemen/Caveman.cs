@@ -106,7 +106,7 @@ namespace LorroLor.GameObjs.JurassicBar.Cavemen
                           attack = 0.125f;
                           break;
                       case CavemanType.ranged:
-                          attack = 0.1f;
+                          attack = BASIC_DAMAGE_EASY;
                           break;
                       case CavemanType.spear:
                           attack = 0.075f;
