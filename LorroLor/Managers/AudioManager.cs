@@ -99,9 +99,9 @@ namespace LorroLor.Managers
             // stopped.
             try
             {
-                Cue temp = soundBank.GetCue(cueName);
-                temp.Play();
-                currentMusic = temp;
+                Cue cue = soundBank.GetCue(cueName);
+                cue.Play();
+                currentMusic = cue;
             }
             catch
             {
@@ -118,11 +118,11 @@ namespace LorroLor.Managers
         {
             try
             {
-                Cue temp = soundBank.GetCue(cueName);
-                temp.SetVariable("Volume", soundVolume);
-                temp.Play();
-                cueList.Add(temp);
-                return temp;
+                Cue cue = soundBank.GetCue(cueName);
+                cue.SetVariable("Volume", soundVolume);
+                cue.Play();
+                cueList.Add(cue);
+                return cue;
             }
             catch
             {

@@ -126,9 +126,9 @@ namespace LorroLor.Screens.JurassicBar
             {
                 // During the pan the speed climbs from 200 px/s to about 608 px/s at 8.4 s, and
                 // the caption is hidden while the view moves.
-                float tempSpeed = 200 + 120 * ((float)activeTimeSinceSwitch - 5);
-                shift += Globals.time.elapsed * tempSpeed;
-                screenPos.X -= Globals.time.elapsed * tempSpeed;
+                float panSpeed = 200 + 120 * (activeTimeSinceSwitch - 5);
+                shift += Globals.time.elapsed * panSpeed;
+                screenPos.X -= Globals.time.elapsed * panSpeed;
                 currentDisplay = storyText2;
                 stringVisible = false;
             }
@@ -136,9 +136,9 @@ namespace LorroLor.Screens.JurassicBar
             else if (activeTimeSinceSwitch > 13.0f && activeTimeSinceSwitch < 15.0f)
             {
                 // This uses an offset of 10 rather than 5, so the second pan starts at 560 px/s.
-                float tempSpeed = 200 + 120 * ((float)activeTimeSinceSwitch - 10);
-                shift += Globals.time.elapsed * tempSpeed;
-                screenPos.X -= Globals.time.elapsed * tempSpeed;
+                float panSpeed = 200 + 120 * (activeTimeSinceSwitch - 10);
+                shift += Globals.time.elapsed * panSpeed;
+                screenPos.X -= Globals.time.elapsed * panSpeed;
                 currentDisplay = storyText3;
                 stringVisible = false;
             }
